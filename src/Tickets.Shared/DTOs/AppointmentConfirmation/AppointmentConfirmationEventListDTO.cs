@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.AppointmentConfirmation;
+
+public class AppointmentConfirmationEventListDTO : TicketEventListDTOBase
+{
+}

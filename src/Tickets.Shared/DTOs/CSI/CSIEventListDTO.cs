@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.CSI;
+
+public class CSIEventListDTO : TicketEventListDTOBase
+{
+}

@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.ExternalLeads;
+
+public class ExternalLeadsEventListDTO : TicketEventListDTOBase
+{
+}

@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.GeneralTicket;
+
+public class GeneralTicketEventListDTO : TicketEventListDTOBase
+{
+}

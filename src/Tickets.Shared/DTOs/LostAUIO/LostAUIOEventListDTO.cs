@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.LostAUIO;
+
+public class LostAUIOEventListDTO : TicketEventListDTOBase
+{
+}

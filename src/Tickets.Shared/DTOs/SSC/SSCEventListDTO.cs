@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.SSC;
+
+public class SSCEventListDTO : TicketEventListDTOBase
+{
+}

@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.ServiceBooking;
+
+public class ServiceBookingEventListDTO : TicketEventListDTOBase
+{
+}

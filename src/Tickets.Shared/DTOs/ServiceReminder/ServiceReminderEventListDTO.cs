@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.ServiceReminder;
+
+public class ServiceReminderEventListDTO : TicketEventListDTOBase
+{
+}

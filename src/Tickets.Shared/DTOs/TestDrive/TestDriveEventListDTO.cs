@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.TestDrive;
+
+public class TestDriveEventListDTO : TicketEventListDTOBase
+{
+}

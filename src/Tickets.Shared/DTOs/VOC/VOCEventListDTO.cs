@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.VOC;
+
+public class VOCEventListDTO : TicketEventListDTOBase
+{
+}

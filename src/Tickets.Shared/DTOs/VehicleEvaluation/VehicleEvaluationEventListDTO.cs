@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.VehicleEvaluation;
+
+public class VehicleEvaluationEventListDTO : TicketEventListDTOBase
+{
+}

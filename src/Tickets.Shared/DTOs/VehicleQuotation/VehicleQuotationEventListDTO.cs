@@ -1,0 +1,5 @@
+namespace Tickets.Shared.DTOs.VehicleQuotation;
+
+public class VehicleQuotationEventListDTO : TicketEventListDTOBase
+{
+}
