@@ -27,7 +27,7 @@ namespace Tickets.Web.Pages.CSI
         {
             builder.OpenComponent<ShiftEntityForm<CSIDTO>>(0);
             builder.AddComponentParameter(1, "Title", "CSI");
-            builder.AddComponentParameter(2, "EntitySet", "CSI");
+            builder.AddComponentParameter(2, "Action", "CSI");
             builder.AddComponentParameter(3, "TypeAuthAction", global::SolsaTo.ActionTrees.Tickets.CSI);
             builder.AddComponentParameter(4, "Mode", Mode);
             builder.AddComponentParameter(5, "ModeChanged", EventCallback.Factory.Create<FormModes>(this, value => { Mode = value; }));
@@ -180,7 +180,7 @@ namespace Tickets.Web.Pages.CSI
         };
 
         private void AddAutocomplete<TEntity>(RenderTreeBuilder builder, string label, string entitySet, Expression<Func<ShiftEntitySelectDTO>> field, ShiftEntitySelectDTO value, Action<ShiftEntitySelectDTO> setter,
-            bool? disabled = null, Action<ODataFilterGenerator> filter = null)
+            bool? disabled = null, Action<ODataFilterGenerator> filter = null) where TEntity : ShiftEntityListDTO
         {
             builder.OpenComponent<ShiftAutocomplete<TEntity>>(0);
             builder.AddComponentParameter(1, "Label", label);

@@ -1,9 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using ShiftSoftware.ShiftBlazor.Components;
-using ShiftSoftware.ShiftBlazor.Utilities;
 using ShiftSoftware.ShiftEntity.Model.Dtos;
-using Tickets.Web.Pages.ProductChangeRequest;
 using Tickets.Shared.DTOs.CSI;
 using SolsaTo.ActionTrees;
 using Tickets.Web.Shared;

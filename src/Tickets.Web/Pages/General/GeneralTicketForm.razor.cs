@@ -16,7 +16,6 @@ using System.Text.Json;
 using Tickets.Shared.ConstantsAndLookups;
 using Tickets.Shared.DTOs;
 using Tickets.Shared.DTOs.GeneralTicket;
-using Tickets.Shared.DTOs.TicketEvent;
 using Tickets.Shared.Enums;
 using Tickets.Web.Shared;
 using SolsaTo.Models.Enums;

@@ -35,6 +35,7 @@ public class TestDriveList : ComponentBase
         __builder.AddComponentParameter(6, "ShowIDColumn", true);
         __builder.AddComponentParameter(7, "TypeAuthAction", (ShiftSoftware.TypeAuth.Core.Actions.Action)SolsaTo.ActionTrees.Tickets.TestDrive);
         __builder.AddComponentParameter(8, "EnableExport", true);
+        __builder.AddComponentParameter(8, "EnableSelection", true);
         __builder.AddAttribute(9, "ToolbarStartTemplate", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
             __builder2.OpenComponent<UpdateStatusButton<TestDriveListDTO>>(10);
@@ -175,6 +176,7 @@ public class TestDriveList : ComponentBase
             __builder2.CloseComponent();
         }
         ));
+        __builder.AddComponentReferenceCapture(113, value => ShiftList = (ShiftList<TestDriveListDTO>)value);
         __builder.CloseComponent();
     }
 }

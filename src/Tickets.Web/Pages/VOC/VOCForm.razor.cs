@@ -9,13 +9,11 @@ using ShiftSoftware.ShiftBlazor.Enums;
 using ShiftSoftware.ShiftEntity.Model.Dtos;
 using ShiftSoftware.ShiftIdentity.Core.DTOs.CompanyBranch;
 using ShiftSoftware.ShiftIdentity.Core.DTOs.Department;
-using ShiftSoftware.ShiftIdentity.Core.DTOs.Owner;
 using ShiftSoftware.ShiftIdentity.Core.DTOs.Team;
 using Tickets.Shared;
 using Tickets.Shared.DTOs.VOC;
 using Tickets.Shared.Enums;
 using Tickets.Shared.Enums.VOC;
-using Tickets.Shared.Enums.Workshop;
 using Tickets.Web.Shared;
 
 namespace Tickets.Web.Pages.VOC
@@ -46,7 +44,7 @@ namespace Tickets.Web.Pages.VOC
             builder.OpenComponent<TicketTabs<VOCEventListDTO>>(0);
             builder.AddComponentParameter(1, "EventEntitySet", "VOCEvent");
             builder.AddComponentParameter(2, "TheItem", TheItem);
-            builder.AddComponentParameter(3, "TicketTypeName", ConstantsAndLookups.TicketTypes.VOC);
+            builder.AddComponentParameter(3, "TicketTypeName", Tickets.Shared.ConstantsAndLookups.TicketTypes.VOC);
             builder.AddComponentParameter(4, "Action", SolsaTo.ActionTrees.VOC.VOCAccess);
             builder.AddAttribute(5, "TicketInfo", (RenderFragment)RenderTicketInfo);
             builder.CloseComponent();

@@ -36,7 +36,7 @@ public class VOCList : ComponentBase
         builder.AddComponentParameter(8, "EnableExport", true);
         builder.AddAttribute(9, "ToolbarStartTemplate", (RenderFragment)(toolbarBuilder =>
         {
-            toolbarBuilder.OpenComponent<TicketUpdateStatusButton<VOCListDTO>>(10);
+            toolbarBuilder.OpenComponent<UpdateStatusButton<VOCListDTO>>(10);
             toolbarBuilder.AddComponentParameter(11, "ShiftList", ShiftList);
             toolbarBuilder.CloseComponent();
         }));

@@ -48,7 +48,7 @@ namespace Tickets.Web.Pages.VehicleEvaluation
             builder.OpenComponent<TicketTabs<VehicleEvaluationEventListDTO>>(11);
             builder.AddComponentParameter(12, "EventEntitySet", "VehicleEvaluationEvent");
             builder.AddComponentParameter(13, "TheItem", TheItem);
-            builder.AddComponentParameter(14, "TicketTypeName", TicketTypes.VehicleQuotation);
+            builder.AddComponentParameter(14, "TicketTypeName", TicketTypes.VehicleEvaluation);
             builder.AddComponentParameter(15, "Action", SolsaTo.ActionTrees.Tickets.VehicleEvaluation);
             builder.AddComponentParameter(16, "TicketInfo", (RenderFragment)BuildTicketInfo);
             builder.CloseComponent();

@@ -44,10 +44,9 @@ public class VehicleQuotationList : ComponentBase
         builder.AddAttribute(11, "ChildContent", (RenderFragment)(columnsBuilder =>
         {
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, TicketPriority>>(0);
-            columnsBuilder.AddComponentParameter(1, "Title", null);
-            columnsBuilder.AddComponentParameter(2, "Expression", (Expression<Func<VehicleQuotationListDTO, TicketPriority>>)(x => x.TicketPriority));
-            columnsBuilder.AddComponentParameter(3, "Label", "Priority");
-            columnsBuilder.AddComponentParameter(4, "ChildContent", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
+            columnsBuilder.AddComponentParameter(2, "Property", (Expression<Func<VehicleQuotationListDTO, TicketPriority>>)(x => x.TicketPriority));
+            columnsBuilder.AddComponentParameter(3, "Title", "Priority");
+            columnsBuilder.AddComponentParameter(4, "CellTemplate", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.OpenComponent<TicketPriorityChip>(0);
                 cellBuilder.AddComponentParameter(1, "Priority", ((TicketListDTOBase<VehicleQuotationListDTO>)context.Item).TicketPriority);
@@ -56,49 +55,42 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, long?>>(5);
-            columnsBuilder.AddComponentParameter(6, "Title", null);
-            columnsBuilder.AddComponentParameter(7, "Expression", (Expression<Func<VehicleQuotationListDTO, long?>>)(x => x.LeadSequence));
-            columnsBuilder.AddComponentParameter(8, "Label", "Lead Sequence");
+            columnsBuilder.AddComponentParameter(7, "Property", (Expression<Func<VehicleQuotationListDTO, long?>>)(x => x.LeadSequence));
+            columnsBuilder.AddComponentParameter(8, "Title", "Lead Sequence");
             columnsBuilder.AddComponentParameter(9, "HeaderClass", "whitespace-nowrap");
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, string>>(10);
-            columnsBuilder.AddComponentParameter(11, "Title", null);
-            columnsBuilder.AddComponentParameter(12, "Expression", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.Name));
-            columnsBuilder.AddComponentParameter(13, "Label", "Name");
+            columnsBuilder.AddComponentParameter(12, "Property", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.Name));
+            columnsBuilder.AddComponentParameter(13, "Title", "Name");
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, string>>(14);
-            columnsBuilder.AddComponentParameter(15, "Title", null);
-            columnsBuilder.AddComponentParameter(16, "Expression", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.Phone));
-            columnsBuilder.AddComponentParameter(17, "Label", "Phone");
+            columnsBuilder.AddComponentParameter(16, "Property", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.Phone));
+            columnsBuilder.AddComponentParameter(17, "Title", "Phone");
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, string>>(18);
-            columnsBuilder.AddComponentParameter(19, "Title", null);
-            columnsBuilder.AddComponentParameter(20, "Expression", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.Vehicle));
-            columnsBuilder.AddComponentParameter(21, "Label", "Vehicle");
+            columnsBuilder.AddComponentParameter(20, "Property", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.Vehicle));
+            columnsBuilder.AddComponentParameter(21, "Title", "Vehicle");
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, string>>(22);
-            columnsBuilder.AddComponentParameter(23, "Title", null);
-            columnsBuilder.AddComponentParameter(24, "Expression", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.TradeInVehicle));
-            columnsBuilder.AddComponentParameter(25, "Label", "Trade-In Vehicle");
+            columnsBuilder.AddComponentParameter(24, "Property", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.TradeInVehicle));
+            columnsBuilder.AddComponentParameter(25, "Title", "Trade-In Vehicle");
             columnsBuilder.AddComponentParameter(26, "HeaderClass", "whitespace-nowrap");
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, string>>(27);
-            columnsBuilder.AddComponentParameter(28, "Title", null);
-            columnsBuilder.AddComponentParameter(29, "Expression", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.CampaignName));
-            columnsBuilder.AddComponentParameter(30, "Label", "Campaign Name");
+            columnsBuilder.AddComponentParameter(29, "Property", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.CampaignName));
+            columnsBuilder.AddComponentParameter(30, "Title", "Campaign Name");
             columnsBuilder.AddComponentParameter(31, "HeaderClass", "whitespace-nowrap");
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, VehicleQuotationTypes>>(32);
-            columnsBuilder.AddComponentParameter(33, "Title", null);
-            columnsBuilder.AddComponentParameter(34, "Expression", (Expression<Func<VehicleQuotationListDTO, VehicleQuotationTypes>>)(x => x.VehicleQuotationType));
-            columnsBuilder.AddComponentParameter(35, "Label", "Type");
-            columnsBuilder.AddComponentParameter(36, "ChildContent", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
+            columnsBuilder.AddComponentParameter(34, "Property", (Expression<Func<VehicleQuotationListDTO, VehicleQuotationTypes>>)(x => x.VehicleQuotationType));
+            columnsBuilder.AddComponentParameter(35, "Title", "Type");
+            columnsBuilder.AddComponentParameter(36, "CellTemplate", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.AddContent(0, context.Item.VehicleQuotationType.Describe());
             }));
@@ -133,10 +125,9 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, TicketSources>>(57);
-            columnsBuilder.AddComponentParameter(58, "Title", null);
-            columnsBuilder.AddComponentParameter(59, "Expression", (Expression<Func<VehicleQuotationListDTO, TicketSources>>)(x => x.TicketSource));
-            columnsBuilder.AddComponentParameter(60, "Label", "Source");
-            columnsBuilder.AddComponentParameter(61, "ChildContent", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
+            columnsBuilder.AddComponentParameter(59, "Property", (Expression<Func<VehicleQuotationListDTO, TicketSources>>)(x => x.TicketSource));
+            columnsBuilder.AddComponentParameter(60, "Title", "Source");
+            columnsBuilder.AddComponentParameter(61, "CellTemplate", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.OpenComponent<TicketSourceChip>(0);
                 cellBuilder.AddComponentParameter(1, "TicketSource", ((TicketListDTOBase<VehicleQuotationListDTO>)context.Item)?.TicketSource);
@@ -145,10 +136,9 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, TicketStatuses>>(62);
-            columnsBuilder.AddComponentParameter(63, "Title", null);
-            columnsBuilder.AddComponentParameter(64, "Expression", (Expression<Func<VehicleQuotationListDTO, TicketStatuses>>)(x => x.TicketStatus));
-            columnsBuilder.AddComponentParameter(65, "Label", "Status");
-            columnsBuilder.AddComponentParameter(66, "ChildContent", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
+            columnsBuilder.AddComponentParameter(64, "Property", (Expression<Func<VehicleQuotationListDTO, TicketStatuses>>)(x => x.TicketStatus));
+            columnsBuilder.AddComponentParameter(65, "Title", "Status");
+            columnsBuilder.AddComponentParameter(66, "CellTemplate", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.OpenComponent<TicketStatusChip>(0);
                 cellBuilder.AddComponentParameter(1, "TicketStatus", ((TicketListDTOBase<VehicleQuotationListDTO>)context.Item)?.TicketStatus);
@@ -157,18 +147,16 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, DateTime>>(67);
-            columnsBuilder.AddComponentParameter(68, "Title", null);
-            columnsBuilder.AddComponentParameter(69, "FormatString", "F");
-            columnsBuilder.AddComponentParameter(70, "Expression", (Expression<Func<VehicleQuotationListDTO, DateTime>>)(x => x.CreateDate.DateTime));
-            columnsBuilder.AddComponentParameter(71, "Label", "Create Date");
+            columnsBuilder.AddComponentParameter(69, "Format", "F");
+            columnsBuilder.AddComponentParameter(70, "Property", (Expression<Func<VehicleQuotationListDTO, DateTime>>)(x => x.CreateDate.DateTime));
+            columnsBuilder.AddComponentParameter(71, "Title", "Create Date");
             columnsBuilder.AddComponentParameter(72, "HeaderClass", "whitespace-nowrap");
             columnsBuilder.CloseComponent();
 
             columnsBuilder.OpenComponent<MudBlazor.PropertyColumn<VehicleQuotationListDTO, DateTime>>(73);
-            columnsBuilder.AddComponentParameter(74, "Title", null);
-            columnsBuilder.AddComponentParameter(75, "FormatString", "F");
-            columnsBuilder.AddComponentParameter(76, "Expression", (Expression<Func<VehicleQuotationListDTO, DateTime>>)(x => x.LastSaveDate.DateTime));
-            columnsBuilder.AddComponentParameter(77, "Label", "Last Save Date");
+            columnsBuilder.AddComponentParameter(75, "Format", "F");
+            columnsBuilder.AddComponentParameter(76, "Property", (Expression<Func<VehicleQuotationListDTO, DateTime>>)(x => x.LastSaveDate.DateTime));
+            columnsBuilder.AddComponentParameter(77, "Title", "Last Save Date");
             columnsBuilder.AddComponentParameter(78, "HeaderClass", "whitespace-nowrap");
             columnsBuilder.CloseComponent();
 
