@@ -1,0 +1,45 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using Microsoft.Extensions.DependencyInjection;
+using Tickets.Api;
+using Tickets.Shared.DTOs.CSI;
+using Tickets.Web.Shared;
+
+namespace Tickets.Web.Tests;
+
+public class ChatTests(Backend backend) : PageTest(backend)
+{
+    [Fact]
+    public async Task Chat_tab_shows_the_webhook_messages_live_and_sends_the_agents()
+    {
+        var ticket = await (await Api.PostAsJsonAsync("CSI", new { name = "Karim", phone = "0770", assignedToAgent = true })).Content.ReadFromJsonAsync<JsonElement>();
+        var id = ticket.GetProperty("id").GetString();
+        var app = Open($"/CSIForm/{id}");
+        app.WaitForAssertion(() => app.FindAll(".mud-tab").Single(x => x.TextContent.Contains("Chat")).Click(), TimeSpan.FromSeconds(10));
+        app.WaitForAssertion(() => Assert.Contains("Connected", app.Find(".connection-info").TextContent), TimeSpan.FromSeconds(10));
+
+        // In the browser the hub's callbacks render the tab; in bUnit they run off its dispatcher, so the test renders it.
+        var tabs = app.FindComponent<TicketTabs<CSIEventListDTO>>();
+        async Task Shows(string markup)
+        {
+            for (var i = 0; i < 100 && !tabs.Markup.Contains(markup); i++)
+            {
+                await Task.Delay(100);
+                tabs.Render();
+            }
+            Assert.Contains(markup, tabs.Markup);
+        }
+
+        await Api.PostAsJsonAsync($"ServiceReminder/conversation-webhook/CSI/{id}",
+            new { api = "infobip-conversations", direction = "INBOUND", contentType = "TEXT", content = new { text = "Hi, I need a service" } });
+        await Shows("Hi, I need a service");
+
+        app.Find("input.chat-input").Input("See you at ten");
+        app.Find("input.chat-input").KeyDown("Enter");
+
+        // The hub's answer (stamped _ts) turns the message's clock into a tick.
+        await Shows("M9 16.17L4.83 12");
+        var stored = Conversations.Since(Backend.Services.GetRequiredService<Stores>(), $"{id}-CSI", DateTimeOffset.MinValue);
+        Assert.Contains(stored, x => (string)x["whatsApp"]?["text"] == "See you at ten");
+    }
+}
