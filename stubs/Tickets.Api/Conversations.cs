@@ -2,20 +2,14 @@
 // Infobip's webhook: keeps each ticket's WhatsApp conversation in memory, answers and pushes its messages to the Chat
 // tab of TicketTabs, lets the agent take the conversation from the bot, and takes the provider's messages and delivery
 // or rejection reports at a plain endpoint.
-using System.Collections.Concurrent;
 using System.Globalization;
-using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.SignalR;
-using Tickets.Shared.Enums;
 
 namespace Tickets.Api;
 
 public static class Conversations
 {
-    /// <summary>The conversations of each app (found by its stores): the messages by "{ticket ID}-{ticket type}".</summary>
-    static readonly ConditionalWeakTable<Stores, ConcurrentDictionary<string, List<JsonObject>>> ByApp = new();
-
     public static void MapConversations(this WebApplication app)
     {
         app.MapHub<ConversationHub>("/api/ServiceReminder/conversation-signalr-hub");
@@ -42,7 +36,7 @@ public static class Conversations
     public static string Name(string ticketId, string ticketTypeName) => $"{ticketId}-{ticketTypeName}";
 
     static List<JsonObject> Messages(Stores stores, string conversation) =>
-        ByApp.GetValue(stores, _ => new()).GetOrAdd(conversation, _ => []);
+        stores.Conversations.GetOrAdd(conversation, _ => []);
 
     /// <summary>Stores <paramref name="message"/> (with a new id and the server's date when it has none) or, when its id is a
     /// stored message's, merges it into that one; stamps it with the server's time (<c>_ts</c>) and answers a copy.
@@ -122,14 +116,13 @@ public class ConversationHub(Stores stores) : Hub
         var ticket = store?.Get(ticketId)?.DeepClone().AsObject() ?? throw new HubException($"No {ticketTypeName} ticket {ticketId}.");
 
         // The browser's WebSocket carries no Authorization header, so the user the page names stands in for it.
-        var request = new DefaultHttpContext().Request;
-        request.Headers.Authorization = "Bearer " + (Endpoints.UserId(Context.GetHttpContext().Request) ?? userId);
+        userId = Endpoints.UserId(Context.GetHttpContext().Request) ?? userId;
 
         var assignedToAgent = (bool?)ticket["AssignedToAgent"] != true;
         ticket["AssignedToAgent"] = assignedToAgent;
-        stores.Stamp(ticket, store.Set.FormDTO, request, false);
+        stores.Stamp(ticket, store.Set.FormDTO, userId, false);
         store.Replace(ticketId, ticket);
-        stores.AddEvent(store, ticket, request, TicketEventTypes.Updated, Stores.Status(ticket),
+        stores.AddEvent(store, ticket, userId, Stores.Status(ticket),
             assignedToAgent ? "Conversation assigned to an agent" : "Conversation assigned to the bot");
 
         await Clients.Group(conversation).SendAsync($"{conversation}-AssignedToAgentChanged", store.Form(ticket));

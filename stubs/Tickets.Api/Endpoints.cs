@@ -51,7 +51,8 @@ public static class Endpoints
             return Results.BadRequest(new { message = error });
         if (old != null)
             (item["CreateDate"], item["CreatedByUserID"]) = (old["CreateDate"]?.DeepClone(), old["CreatedByUserID"]?.DeepClone());
-        stores.Stamp(item, store.Set.FormDTO, request, old == null);
+        var userId = UserId(request);
+        stores.Stamp(item, store.Set.FormDTO, userId, old == null);
         var isImport = store.Set.FormDTO == typeof(ExternalLeadsFileDTO);
         var (leads, importError) = isImport ? LeadsImport.Read(stores, old, item) : ([], null);
         if (importError != null)
@@ -60,20 +61,18 @@ public static class Endpoints
         if (old == null)
         {
             store.Add(item);
-            stores.AddEvent(store, item, request, TicketEventTypes.Created, null, "Created");
+            stores.AddEvent(store, item, userId, null, "Created");
         }
         else
         {
             store.Replace(key, item);
             var (oldStatus, newStatus) = (Stores.Status(old), Stores.Status(item));
-            if (oldStatus == newStatus)
-                stores.AddEvent(store, item, request, TicketEventTypes.Updated, oldStatus, "Updated");
-            else
-                stores.AddEvent(store, item, request, TicketEventTypes.StatusChanged, oldStatus, $"Status changed from {oldStatus.Describe()} to {newStatus.Describe()}");
+            stores.AddEvent(store, item, userId, oldStatus,
+                oldStatus == newStatus ? "Updated" : $"Status changed from {oldStatus.Describe()} to {newStatus.Describe()}");
         }
 
         if (isImport)
-            LeadsImport.Add(stores, request, item, leads);
+            LeadsImport.Add(stores, userId, item, leads);
 
         return Results.Json(store.Form(item), Stores.Json);
     }

@@ -5,7 +5,6 @@
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
-using Tickets.Shared.Enums;
 
 namespace Tickets.Api;
 
@@ -42,7 +41,7 @@ public static class LeadsImport
     }
 
     /// <summary>Adds <paramref name="leads"/> as tickets of the saved <paramref name="import"/>.</summary>
-    public static void Add(Stores stores, HttpRequest request, JsonObject import, List<JsonObject> leads)
+    public static void Add(Stores stores, string userId, JsonObject import, List<JsonObject> leads)
     {
         var store = stores["ExternalLeads"];
         foreach (var lead in leads)
@@ -51,9 +50,9 @@ public static class LeadsImport
             lead["ExternalLeadsFileID"] = long.Parse((string)import["ID"]);
             lead["ExternalLeadsFileLeadType"] = import["LeadType"]?.DeepClone();
             lead["ExternalLeadsFileTeamID"] = import["TeamID"]?.DeepClone();
-            stores.Stamp(lead, store.Set.FormDTO, request, true);
+            stores.Stamp(lead, store.Set.FormDTO, userId, true);
             store.Add(lead);
-            stores.AddEvent(store, lead, request, TicketEventTypes.Created, null, $"Imported from {import["Title"]}");
+            stores.AddEvent(store, lead, userId, null, $"Imported from {import["Title"]}");
         }
     }
 

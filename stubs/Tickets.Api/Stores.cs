@@ -96,6 +96,9 @@ public class Stores
     /// <summary>The uploaded files by stored name.</summary>
     public ConcurrentDictionary<string, (byte[] Bytes, string ContentType)> Files { get; } = new();
 
+    /// <summary>The WhatsApp conversations' messages by "{ticket ID}-{ticket type}".</summary>
+    public ConcurrentDictionary<string, List<JsonObject>> Conversations { get; } = new();
+
     /// <summary>A new stored item: <paramref name="old"/>'s members, replaced by those of <paramref name="changes"/>.</summary>
     public static JsonObject Merge(JsonObject old, JsonObject changes)
     {
@@ -105,21 +108,21 @@ public class Stores
         return result;
     }
 
-    /// <summary>Stamps <paramref name="item"/> as saved now by the request's user (and created, when new), gives a new
+    /// <summary>Stamps <paramref name="item"/> as saved now by <paramref name="userId"/> (and created, when new), gives a new
     /// ticket the Open status and a closed one its close date, and fills "XID" for each chosen foreign row "X" and the
     /// company of the branch.</summary>
-    public void Stamp(JsonObject item, Type formDTO, HttpRequest request, bool created)
+    public void Stamp(JsonObject item, Type formDTO, string userId, bool created)
     {
         var now = DateTimeOffset.Now;
         if (created)
         {
             item["CreateDate"] = now;
-            item["CreatedByUserID"] = Endpoints.UserId(request);
+            item["CreatedByUserID"] = userId;
             if (formDTO.IsAssignableTo(typeof(TicketDTOBase)) && (int?)item["TicketStatus"] is null or 0)
                 item["TicketStatus"] = (int)TicketStatuses.Open;
         }
         item["LastSaveDate"] = now;
-        item["LastSavedByUserID"] = Endpoints.UserId(request);
+        item["LastSavedByUserID"] = userId;
         if (formDTO.IsAssignableTo(typeof(TicketDTOBase)))
             item["CloseDate"] = Status(item) == TicketStatuses.Closed ? item["CloseDate"]?.DeepClone() ?? now : null;
 
@@ -129,9 +132,10 @@ public class Stores
             item["CompanyID"] = this["IdentityCompanyBranch"].Get((string)item["CompanyBranchID"])?["CompanyId"]?.DeepClone();
     }
 
-    /// <summary>Adds an event for <paramref name="ticket"/>, with its current status as the new one, to the event set
-    /// of <paramref name="store"/>, if it has one.</summary>
-    public void AddEvent(Store store, JsonObject ticket, HttpRequest request, TicketEventTypes type, TicketStatuses? oldStatus, string description)
+    /// <summary>Adds an event by <paramref name="userId"/> for <paramref name="ticket"/>, with its current status as the new
+    /// one, to the event set of <paramref name="store"/>, if it has one. A ticket without an old status (every stored
+    /// ticket has one) was created; one whose status stayed was updated.</summary>
+    public void AddEvent(Store store, JsonObject ticket, string userId, TicketStatuses? oldStatus, string description)
     {
         if (store.Set.EventSet is not { } eventSet)
             return;
@@ -141,9 +145,10 @@ public class Stores
         item.EventDate = item.InsertDate = DateTimeOffset.Now;
         item.OldStatus = oldStatus;
         item.NewStatus = Status(ticket);
-        item.EventType = type;
+        item.EventType = oldStatus == null ? TicketEventTypes.Created
+            : oldStatus == item.NewStatus ? TicketEventTypes.Updated : TicketEventTypes.StatusChanged;
         item.TicketEventStatus = TicketEventStatuses.Succeeded;
-        item.UserID = Endpoints.UserId(request);
+        item.UserID = userId;
         item.Description = description;
         events.Add(Merge(null, JsonSerializer.SerializeToNode(item, item.GetType(), Json)!.AsObject()));
     }

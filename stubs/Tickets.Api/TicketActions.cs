@@ -85,14 +85,14 @@ public static class TicketActions
         if (tickets.Count == 0 || tickets.Contains(null))
             return Results.BadRequest(new { message = "Select existing tickets." });
 
+        var userId = Endpoints.UserId(request);
         foreach (var ticket in tickets)
         {
             var oldStatus = Stores.Status(ticket);
             var description = change(ticket);
-            stores.Stamp(ticket, store.Set.FormDTO, request, false);
+            stores.Stamp(ticket, store.Set.FormDTO, userId, false);
             store.Replace((string)ticket["ID"], ticket);
-            var eventType = oldStatus == Stores.Status(ticket) ? TicketEventTypes.Updated : TicketEventTypes.StatusChanged;
-            stores.AddEvent(store, ticket, request, eventType, oldStatus, description);
+            stores.AddEvent(store, ticket, userId, oldStatus, description);
         }
         return Results.Json(answer, Stores.Json);
     }
