@@ -43,12 +43,7 @@ internal static class TypeInference
     }
 
     public static void CreateMudSelectItem_2<T>(RenderTreeBuilder __builder, int seq, int __seq0, T __arg0, int __seq1, RenderFragment __arg1)
-    {
-        __builder.OpenComponent<global::MudBlazor.MudSelectItem<T>>(seq);
-        __builder.AddComponentParameter(__seq0, "Value", __arg0);
-        __builder.AddComponentParameter(__seq1, "ChildContent", __arg1);
-        __builder.CloseComponent();
-    }
+        => CreateMudSelectItem_1(__builder, seq, __seq0, __arg0, __seq1, __arg1);
 
     public static void CreateMudTextFieldExtended_3<T>(RenderTreeBuilder __builder, int seq, int __seq0, string __arg0, int __seq1, int __arg1,
         int __seq2, Expression<Func<T>> __arg2, int __seq3, T __arg3, int __seq4, EventCallback<T> __arg4)

@@ -21,7 +21,11 @@ public class ShiftModal
     /// Shows <paramref name="componentType"/> in a dialog, setting its <c>Key</c> parameter to <paramref name="key"/> (when given)
     /// and each of <paramref name="parameters"/> to the parameter of that name. Every open mode opens a dialog.
     /// </summary>
-    public async Task<DialogResult?> Open(Type componentType, object? key = null, ModalOpenMode mode = ModalOpenMode.Dialog, Dictionary<string, string>? parameters = null)
+    public Task<DialogResult?> Open(Type componentType, object? key = null, ModalOpenMode mode = ModalOpenMode.Dialog, Dictionary<string, string>? parameters = null)
+        => Open(componentType, key, mode, parameters?.ToDictionary(x => x.Key, x => (object?)x.Value));
+
+    /// <summary>Like Open, for parameters that are not strings (ActionButton's <c>Selected</c>).</summary>
+    internal async Task<DialogResult?> Open(Type componentType, object? key, ModalOpenMode mode, Dictionary<string, object?>? parameters)
     {
         var dialogParameters = new DialogParameters();
 

@@ -17,7 +17,6 @@ public partial class ShiftList<T>
     [Inject] private HttpClient Http { get; set; } = default!;
     [Inject] private ODataQuery ODataQuery { get; set; } = default!;
     [Inject] private ShiftModal ShiftModal { get; set; } = default!;
-    [Inject] private IDialogService DialogService { get; set; } = default!;
     [Inject] private ISnackbar Snackbar { get; set; } = default!;
 
     /// <summary>The list endpoint, e.g. "CSI" for GET {api}/CSI.</summary>
@@ -160,7 +159,7 @@ public partial class ShiftList<T>
     /// <summary>Like OpenDialog, for parameters that are not strings (ActionButton's <c>Selected</c>).</summary>
     internal async Task OpenDialogWith(Type component, Dictionary<string, object?> parameters)
     {
-        await DialogService.Open(component, parameters);
+        await ShiftModal.Open(component, null, ModalOpenMode.Dialog, parameters);
         await DataGrid.ReloadServerData();
     }
 
