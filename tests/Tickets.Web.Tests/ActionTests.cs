@@ -10,11 +10,6 @@ namespace Tickets.Web.Tests;
 
 public class ActionTests(Backend backend) : PageTest(backend)
 {
-    static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
-    async Task<string> Post(string set, object body) =>
-        (await (await Api.PostAsJsonAsync(set, body)).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("id").GetString();
-
     async Task<JsonElement> Get(string set, string id) => await Api.GetFromJsonAsync<JsonElement>($"{set}/{id}");
 
     static T Until<T>(IRenderedComponent<App> app, Func<T> find)
@@ -40,9 +35,6 @@ public class ActionTests(Backend backend) : PageTest(backend)
         Do(app, () => Row(app, text).QuerySelector("input[type=checkbox]"), x => x.Change(true));
         Click(app, button);
     }
-
-    static IElement Field(IRenderedComponent<App> app, string label) =>
-        app.FindAll(".mud-input-control").First(x => x.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input,textarea");
 
     static void Pick(IRenderedComponent<App> app, string item) =>
         Do(app, () => app.FindAll(".mud-popover-open .mud-list-item").First(x => x.TextContent.Trim() == item), x => x.Click());

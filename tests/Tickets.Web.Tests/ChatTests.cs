@@ -1,5 +1,4 @@
 using System.Net.Http.Json;
-using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
 using Tickets.Api;
 using Tickets.Shared.DTOs.CSI;
@@ -12,8 +11,7 @@ public class ChatTests(Backend backend) : PageTest(backend)
     [Fact]
     public async Task Chat_tab_shows_the_webhook_messages_live_and_sends_the_agents()
     {
-        var ticket = await (await Api.PostAsJsonAsync("CSI", new { name = "Karim", phone = "0770", assignedToAgent = true })).Content.ReadFromJsonAsync<JsonElement>();
-        var id = ticket.GetProperty("id").GetString();
+        var id = await Post("CSI", new { name = "Karim", phone = "0770", assignedToAgent = true });
         var app = Open($"/CSIForm/{id}");
         app.WaitForAssertion(() => app.FindAll(".mud-tab").Single(x => x.TextContent.Contains("Chat")).Click(), TimeSpan.FromSeconds(10));
         app.WaitForAssertion(() => Assert.Contains("Connected", app.Find(".connection-info").TextContent), TimeSpan.FromSeconds(10));

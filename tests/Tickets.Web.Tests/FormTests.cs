@@ -1,21 +1,11 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
-using AngleSharp.Dom;
 
 namespace Tickets.Web.Tests;
 
 public class FormTests(Backend backend) : PageTest(backend)
 {
-    static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
-    async Task<string> Post(string set, object ticket) =>
-        (string)(await (await Api.PostAsJsonAsync(set, ticket)).Content.ReadFromJsonAsync<JsonObject>())!["id"];
-
-    /// <summary>The input of the field labelled <paramref name="label"/>.</summary>
-    static IElement Field(IRenderedComponent<App> app, string label) =>
-        app.FindAll(".mud-input-control").First(x => x.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input, textarea")!;
-
     [Theory]
     [InlineData("/CSIForm/{0}", "CSI")]
     [InlineData("/LostAUIOForm/{0}", "LostAUIO")]

@@ -1,15 +1,9 @@
 using System.Net.Http.Json;
-using ShiftSoftware.ShiftEntity.Model.Dtos;
 
 namespace Tickets.Web.Tests;
 
 public class ListTests(Backend backend) : PageTest(backend)
 {
-    /// <summary>Posts a ticket to <paramref name="set"/> and answers its ID.</summary>
-    public static async Task<string> Post(HttpClient api, string set, string name = "Hadi") =>
-        (await (await api.PostAsJsonAsync(set, new { name, phone = "0770", appointmentDate = DateTimeOffset.Now.AddDays(1) }))
-            .Content.ReadFromJsonAsync<ShiftEntityViewAndUpsertDTO>()).ID;
-
     [Fact]
     public async Task CSI_list_loads_its_tickets_with_the_foreign_names()
     {
@@ -38,7 +32,7 @@ public class ListTests(Backend backend) : PageTest(backend)
     [InlineData("/ServiceReminderList/Archived", "ServiceReminderArchive")]
     public async Task List_loads_its_tickets_from_the_backend(string url, string set)
     {
-        var id = await Post(Api, set);
+        var id = await PostTicket(set);
 
         var app = Open(url);
 
@@ -49,8 +43,6 @@ public class ListTests(Backend backend) : PageTest(backend)
 /// <summary>The grid's work, on the CSI list.</summary>
 public class CSIListTests(Backend backend) : PageTest(backend)
 {
-    static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
     IRenderedComponent<App> OpenList()
     {
         var app = Open("/CSIList");
@@ -68,7 +60,7 @@ public class CSIListTests(Backend backend) : PageTest(backend)
     public async Task Pages_by_PageSize_rows()
     {
         for (var i = 0; i < 11; i++)
-            await ListTests.Post(Api, "CSI", "Paged");
+            await PostTicket("CSI", "Paged");
         var app = OpenList();
         var first = Cells(app, "ID");
         var caption = app.FindAll(".mud-table-pagination-caption").Last();
@@ -84,8 +76,8 @@ public class CSIListTests(Backend backend) : PageTest(backend)
     [Fact]
     public async Task Sorts_by_a_clicked_header()
     {
-        await ListTests.Post(Api, "CSI", "Zora");
-        await ListTests.Post(Api, "CSI", "Aaron");
+        await PostTicket("CSI", "Zora");
+        await PostTicket("CSI", "Aaron");
         var app = OpenList();
 
         await app.InvokeAsync(() => Header(app, "Name").QuerySelector(".sortable-column-header").Click());
@@ -96,8 +88,8 @@ public class CSIListTests(Backend backend) : PageTest(backend)
     [Fact]
     public async Task A_column_filter_narrows_the_rows()
     {
-        await ListTests.Post(Api, "CSI", "Farah Filtered");
-        await ListTests.Post(Api, "CSI", "Omar");
+        await PostTicket("CSI", "Farah Filtered");
+        await PostTicket("CSI", "Omar");
         var app = OpenList();
 
         await app.InvokeAsync(() => Header(app, "Name").QuerySelector("button.filter-button").Click());
@@ -112,7 +104,7 @@ public class CSIListTests(Backend backend) : PageTest(backend)
     [Fact]
     public async Task Export_holds_the_shown_rows()
     {
-        await ListTests.Post(Api, "CSI", "Ezra");
+        await PostTicket("CSI", "Ezra");
         var app = OpenList();
 
         var csv = Uri.UnescapeDataString(app.Find("a[download]").GetAttribute("href"));
@@ -124,7 +116,7 @@ public class CSIListTests(Backend backend) : PageTest(backend)
     [Fact]
     public async Task A_rows_ID_opens_its_form()
     {
-        await ListTests.Post(Api, "CSI", "Rana");
+        await PostTicket("CSI", "Rana");
         var app = OpenList();
         var name = Cells(app, "Name")[0];
 

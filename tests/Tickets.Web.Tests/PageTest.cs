@@ -1,3 +1,5 @@
+using System.Net.Http.Json;
+using AngleSharp.Dom;
 using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -6,6 +8,7 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using ShiftSoftware.ShiftBlazor.Extensions;
+using ShiftSoftware.ShiftEntity.Model.Dtos;
 
 namespace Tickets.Web.Tests;
 
@@ -42,6 +45,20 @@ public abstract class PageTest : BunitContext, IClassFixture<Backend>, IAsyncLif
         Api = new HttpClient { BaseAddress = new Uri(backend.Address + "/api/") };
         Api.DefaultRequestHeaders.Authorization = new("Bearer", "1");
     }
+
+    protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    /// <summary>Posts <paramref name="body"/> to <paramref name="set"/> and answers the saved item's ID.</summary>
+    protected async Task<string> Post(string set, object body) =>
+        (await (await Api.PostAsJsonAsync(set, body)).Content.ReadFromJsonAsync<ShiftEntityViewAndUpsertDTO>()).ID;
+
+    /// <summary>Posts a ticket named <paramref name="name"/> (with an appointment from tomorrow on) and answers its ID.</summary>
+    protected Task<string> PostTicket(string set, string name = "Hadi") =>
+        Post(set, new { name, phone = "0770", appointmentDate = DateTimeOffset.Now.AddDays(1) });
+
+    /// <summary>The input of the field labelled <paramref name="label"/>.</summary>
+    protected static IElement Field(IRenderedComponent<App> app, string label) =>
+        app.FindAll(".mud-input-control").First(x => x.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input, textarea");
 
     /// <summary>Renders the app and opens <paramref name="url"/> as the browser would.</summary>
     protected IRenderedComponent<App> Open(string url)

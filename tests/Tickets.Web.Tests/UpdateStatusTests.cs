@@ -5,12 +5,10 @@ namespace Tickets.Web.Tests;
 
 public class UpdateStatusTests(Backend backend) : PageTest(backend)
 {
-    static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
     [Fact]
     public async Task Update_Status_sets_the_chosen_status_of_the_selected_tickets()
     {
-        var ids = new[] { await ListTests.Post(Api, "CSI"), await ListTests.Post(Api, "CSI") };
+        var ids = new[] { await PostTicket("CSI"), await PostTicket("CSI") };
         var app = Open("/CSIList");
         app.WaitForAssertion(() => Assert.Equal(2, app.FindAll("tbody input[type=checkbox]").Count), Wait);
 
@@ -32,8 +30,8 @@ public class UpdateStatusTests(Backend backend) : PageTest(backend)
     [Fact]
     public async Task Update_Status_is_disabled_when_a_selected_VOC_ticket_is_serviced()
     {
-        await ListTests.Post(Api, "VOC");
-        var serviced = await ListTests.Post(Api, "VOC");
+        await PostTicket("VOC");
+        var serviced = await PostTicket("VOC");
         await Api.PostAsJsonAsync("VOC/UpdateStatus", new { ids = new[] { serviced }, newStatus = (int)Tickets.Shared.Enums.TicketStatuses.Serviced });
         var app = Open("/VOCList");
         app.WaitForAssertion(() => Assert.Equal(2, app.FindAll("tbody input[type=checkbox]").Count), Wait);
