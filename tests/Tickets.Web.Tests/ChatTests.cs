@@ -13,8 +13,8 @@ public class ChatTests(Backend backend) : PageTest(backend)
     {
         var id = await Post("CSI", new { name = "Karim", phone = "0770", assignedToAgent = true });
         var app = Open($"/CSIForm/{id}");
-        app.WaitForAssertion(() => app.FindAll(".mud-tab").Single(x => x.TextContent.Contains("Chat")).Click(), TimeSpan.FromSeconds(10));
-        app.WaitForAssertion(() => Assert.Contains("Connected", app.Find(".connection-info").TextContent), TimeSpan.FromSeconds(10));
+        app.WaitForAssertion(() => app.FindAll(".mud-tab").Single(x => x.TextContent.Contains("Chat")).Click(), Wait);
+        app.WaitForAssertion(() => Assert.Contains("Connected", app.Find(".connection-info").TextContent), Wait);
 
         // In the browser the hub's callbacks render the tab; in bUnit they run off its dispatcher, so the test renders it.
         var tabs = app.FindComponent<TicketTabs<CSIEventListDTO>>();

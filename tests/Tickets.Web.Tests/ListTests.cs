@@ -1,4 +1,6 @@
 using System.Net.Http.Json;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Tickets.Web.Tests;
 
@@ -11,7 +13,7 @@ public class ListTests(Backend backend) : PageTest(backend)
 
         var app = Open("/CSIList");
 
-        app.WaitForAssertion(() => Assert.Contains("Baghdad Workshop", app.Markup), TimeSpan.FromSeconds(10));
+        app.WaitForAssertion(() => Assert.Contains("Baghdad Workshop", app.Markup), Wait);
         Assert.Contains("Karim", app.Markup);
         Assert.Contains("Service Advisors", app.Markup);
         Assert.Contains("Solsa Service Centres", app.Markup);
@@ -36,7 +38,53 @@ public class ListTests(Backend backend) : PageTest(backend)
 
         var app = Open(url);
 
-        app.WaitForAssertion(() => Assert.Contains(app.FindAll("a.form-link"), x => x.TextContent == id), TimeSpan.FromSeconds(10));
+        app.WaitForAssertion(() => Assert.Contains(app.FindAll("a.form-link"), x => x.TextContent == id), Wait);
+    }
+
+    [Fact]
+    public async Task Service_reminder_archive_loads_after_the_active_list_and_back()
+    {
+        await PostTicket("ServiceReminder", "Active Reminder");
+        await PostTicket("ServiceReminderArchive", "Archived Reminder");
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        var app = Open("/ServiceReminderList");
+        app.WaitForAssertion(() => Assert.Contains("Active Reminder", Cells(app, "Name")), Wait);
+
+        await app.InvokeAsync(() => navigation.NavigateTo("/ServiceReminderList/Archived"));
+
+        app.WaitForAssertion(() => Assert.Contains("Archived Reminder", Cells(app, "Name")), Wait);
+        Assert.DoesNotContain("Active Reminder", Cells(app, "Name"));
+        await app.InvokeAsync(() => app.FindAll("tbody tr").First(x => x.TextContent.Contains("Archived Reminder")).QuerySelector("a.form-link").Click());
+        app.WaitForAssertion(() => Assert.Contains("Archived Reminder", app.Find(".mud-dialog").TextContent), Wait);
+
+        await app.InvokeAsync(() => navigation.NavigateTo("/ServiceReminderList"));
+
+        app.WaitForAssertion(() => Assert.DoesNotContain("Archived Reminder", Cells(app, "Name")), Wait);
+        Assert.Contains("Active Reminder", Cells(app, "Name"));
+    }
+
+    [Fact]
+    public async Task Appointment_confirmations_from_today_on_until_the_agent_removes_the_filter()
+    {
+        await Post("AppointmentConfirmation", new { name = "Past Visit", phone = "0770", appointmentDate = DateTimeOffset.Now.AddDays(-3) });
+        await PostTicket("AppointmentConfirmation", "Next Visit");
+        var app = Open("/AppointmentConfirmationList");
+        app.WaitForAssertion(() =>
+        {
+            Assert.Contains("Next Visit", Cells(app, "Name"));
+            Assert.DoesNotContain("Past Visit", Cells(app, "Name"));
+            Assert.Empty(app.FindAll(".filters-panel")); // the page has added its filter and toggled the panel
+        }, Wait);
+
+        await app.InvokeAsync(() => app.Find("button.filter-button.filtered").Click());
+        var inputs = app.FindAll(".filters-panel input").Select(x => x.GetAttribute("value")).ToList();
+        Assert.Contains("Appointment Date", app.Find(".filters-panel").TextContent);
+        Assert.Contains("is on or after", inputs);
+        Assert.Contains(DateTime.Today.ToShortDateString(), inputs);
+
+        await app.InvokeAsync(() => app.Find(".filters-panel .remove-filter-button").Click());
+
+        app.WaitForAssertion(() => Assert.Contains("Past Visit", Cells(app, "Name")), Wait);
     }
 }
 
@@ -49,9 +97,6 @@ public class CSIListTests(Backend backend) : PageTest(backend)
         app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll("tbody a.form-link")), Wait);
         return app;
     }
-
-    static List<string> Cells(IRenderedComponent<App> app, string column) =>
-        app.FindAll($"tbody td[data-label='{column}']").Select(x => x.TextContent.Trim()).ToList();
 
     static AngleSharp.Dom.IElement Header(IRenderedComponent<App> app, string title) =>
         app.FindAll("th").First(x => x.QuerySelector(".sortable-column-header")?.TextContent == title);
@@ -69,8 +114,8 @@ public class CSIListTests(Backend backend) : PageTest(backend)
 
         await app.InvokeAsync(() => app.Find("button[aria-label='Next page']").Click());
 
-        app.WaitForAssertion(() => Assert.Equal(total - 10, Cells(app, "ID").Count), Wait);
-        Assert.Empty(Cells(app, "ID").Intersect(first));
+        app.WaitForAssertion(() => Assert.Empty(Cells(app, "ID").Intersect(first)), Wait);
+        Assert.Equal(Math.Min(10, total - 10), Cells(app, "ID").Count);
     }
 
     [Fact]
@@ -93,24 +138,31 @@ public class CSIListTests(Backend backend) : PageTest(backend)
         var app = OpenList();
 
         await app.InvokeAsync(() => Header(app, "Name").QuerySelector("button.filter-button").Click());
-        app.WaitForElement(".mud-popover-open .filter-input input", Wait);
-        await app.InvokeAsync(() => app.Find(".mud-popover-open .filter-input input").Input("Farah"));
-        await app.InvokeAsync(() => app.Find(".mud-popover-open .filter-input input").Blur());
-        await app.InvokeAsync(() => app.Find(".mud-popover-open .apply-filter-button").Click());
+        app.WaitForElement(".filters-panel .filter-input input", Wait);
+        await app.InvokeAsync(() => app.Find(".filters-panel .filter-input input").Input("Farah"));
+        await app.InvokeAsync(() => app.FindAll(".filters-panel button").First(x => x.TextContent.Trim() == "Apply").Click());
 
         app.WaitForAssertion(() => Assert.Equal(["Farah Filtered"], Cells(app, "Name")), Wait);
     }
 
     [Fact]
-    public async Task Export_holds_the_shown_rows()
+    public async Task Export_holds_every_row_in_the_shown_order()
     {
-        await PostTicket("CSI", "Ezra");
+        for (var i = 0; i < 11; i++)
+            await PostTicket("CSI", $"Exported {i}");
         var app = OpenList();
+        await app.InvokeAsync(() => Header(app, "Name").QuerySelector(".sortable-column-header").Click());
+        app.WaitForAssertion(() => Assert.Equal(Cells(app, "Name").Order(), Cells(app, "Name")), Wait);
 
-        var csv = Uri.UnescapeDataString(app.Find("a[download]").GetAttribute("href"));
+        var href = Uri.UnescapeDataString(app.Find("a[download]").GetAttribute("href"));
+        var csv = href[(href.IndexOf(',') + 1)..].Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        var name = csv[0].Split(',').ToList().IndexOf("Name");
+        var names = csv.Skip(1).Select(x => x.Split(',')[name]).ToList();
 
-        Assert.StartsWith("data:text/csv", csv);
-        Assert.All(Cells(app, "Name"), x => Assert.Contains($",{x},", csv));
+        Assert.StartsWith("data:text/csv", href);
+        Assert.Equal(int.Parse(app.FindAll(".mud-table-pagination-caption").Last().TextContent.Split(" of ")[1]), names.Count);
+        Assert.Equal(names.Order(), names);
+        Assert.Equal(Cells(app, "Name"), names.Take(Cells(app, "Name").Count));
     }
 
     [Fact]

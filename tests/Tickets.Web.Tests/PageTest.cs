@@ -46,7 +46,8 @@ public abstract class PageTest : BunitContext, IClassFixture<Backend>, IAsyncLif
         Api.DefaultRequestHeaders.Authorization = new("Bearer", "1");
     }
 
-    protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    /// <summary>Room for a cold, busy CI machine.</summary>
+    protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
     /// <summary>Posts <paramref name="body"/> to <paramref name="set"/> and answers the saved item's ID.</summary>
     protected async Task<string> Post(string set, object body) =>
@@ -55,6 +56,10 @@ public abstract class PageTest : BunitContext, IClassFixture<Backend>, IAsyncLif
     /// <summary>Posts a ticket named <paramref name="name"/> (with an appointment from tomorrow on) and answers its ID.</summary>
     protected Task<string> PostTicket(string set, string name = "Hadi") =>
         Post(set, new { name, phone = "0770", appointmentDate = DateTimeOffset.Now.AddDays(1) });
+
+    /// <summary>The texts of a list's cells in the column titled <paramref name="column"/>.</summary>
+    protected static List<string> Cells(IRenderedComponent<App> app, string column) =>
+        app.FindAll($"tbody td[data-label='{column}']").Select(x => x.TextContent.Trim()).ToList();
 
     /// <summary>The input of the field labelled <paramref name="label"/>.</summary>
     protected static IElement Field(IRenderedComponent<App> app, string label) =>

@@ -1,5 +1,6 @@
 // Stand-in for ShiftSoftware.ShiftBlazor (no registry here serves it): ShiftList's parameters and its work —
-// the server data of the grid (paging, sorting, column filters as OData), CSV export, selection and dialogs.
+// the server data of the grid (paging, sorting, the filters panel's filters as OData), CSV export of every filtered row,
+// selection and dialogs.
 using System.Globalization;
 using System.Linq.Expressions;
 using System.Net.Http.Json;
@@ -55,6 +56,9 @@ public partial class ShiftList<T>
 
     private string? CsvUrl;
 
+    /// <summary>The entity set whose rows the grid holds.</summary>
+    private string? LoadedEntitySet;
+
     private static readonly IEqualityComparer<T> SameID = EqualityComparer<T>.Create((a, b) => a?.ID == b?.ID, x => x.ID?.GetHashCode() ?? 0);
 
     /// <summary>MudBlazor's filter operators as OData operators.</summary>
@@ -106,7 +110,7 @@ public partial class ShiftList<T>
 
             OnFetch?.Invoke(result.Value);
             await Task.WhenAll(ForeignColumns.Select(x => x.LoadNamesAsync(result.Value)));
-            CsvUrl = EnableExport ? CsvDataUrl(result.Value) : null;
+            CsvUrl = EnableExport ? await CsvDataUrlAsync(orderBy) : null;
 
             return new GridData<T> { Items = result.Value, TotalItems = (int)result.Count };
         }
@@ -117,6 +121,20 @@ public partial class ShiftList<T>
 
             return new GridData<T> { Items = [], TotalItems = 0 };
         }
+    }
+
+    /// <summary>A page that hands the same list another entity set (the Service Reminder archive) gets its rows from page 1.</summary>
+    protected override async Task OnParametersSetAsync()
+    {
+        if (LoadedEntitySet != null && LoadedEntitySet != EntitySet)
+        {
+            if (DataGrid.CurrentPage > 0)
+                DataGrid.NavigateTo(Page.First);
+            else
+                await DataGrid.ReloadServerData();
+        }
+
+        LoadedEntitySet = EntitySet;
     }
 
     /// <summary>A grid column filter as an OData condition; null when it has no value yet.</summary>
@@ -169,9 +187,12 @@ public partial class ShiftList<T>
         StateHasChanged();
     }
 
-    /// <summary>The shown rows as a CSV file, as a data: URL the Export button downloads.</summary>
-    private string CsvDataUrl(List<T> items)
+    /// <summary>Every row of the current filter, in the current order, as a CSV file: a data: URL the Export button downloads.</summary>
+    private async Task<string> CsvDataUrlAsync(string orderBy)
     {
+        var items = (await Http.GetFromJsonAsync<ODataResult<T>>(ODataQuery.CreateQuery(EntitySet, CurrentFilter, orderBy)))?.Value ?? [];
+        await Task.WhenAll(ForeignColumns.Select(x => x.LoadNamesAsync(items)));
+
         var columns = DataGrid.RenderedColumns
             .Where(x => !x.Hidden)
             .Select(x => (Title: x.Title ?? x.PropertyName, Read: CsvValue(x)))
