@@ -101,6 +101,10 @@ public class CSIListTests(Backend backend) : PageTest(backend)
     static AngleSharp.Dom.IElement Header(IRenderedComponent<App> app, string title) =>
         app.FindAll("th").First(x => x.QuerySelector(".sortable-column-header")?.TextContent == title);
 
+    /// <summary>The number of rows of the list, read from the pager's "1-10 of N".</summary>
+    static int Total(IRenderedComponent<App> app) =>
+        int.Parse(app.FindAll(".mud-table-pagination-caption").Last().TextContent.Split(" of ")[1]);
+
     [Fact]
     public async Task Pages_by_PageSize_rows()
     {
@@ -108,8 +112,7 @@ public class CSIListTests(Backend backend) : PageTest(backend)
             await PostTicket("CSI", "Paged");
         var app = OpenList();
         var first = Cells(app, "ID");
-        var caption = app.FindAll(".mud-table-pagination-caption").Last();
-        var total = int.Parse(caption.TextContent.Split(" of ")[1]);
+        var total = Total(app);
         Assert.Equal(10, first.Count);
 
         await app.InvokeAsync(() => app.Find("button[aria-label='Next page']").Click());
@@ -160,7 +163,7 @@ public class CSIListTests(Backend backend) : PageTest(backend)
         var names = csv.Skip(1).Select(x => x.Split(',')[name]).ToList();
 
         Assert.StartsWith("data:text/csv", href);
-        Assert.Equal(int.Parse(app.FindAll(".mud-table-pagination-caption").Last().TextContent.Split(" of ")[1]), names.Count);
+        Assert.Equal(Total(app), names.Count);
         Assert.Equal(names.Order(), names);
         Assert.Equal(Cells(app, "Name"), names.Take(Cells(app, "Name").Count));
     }
