@@ -40,4 +40,17 @@ public class ChatTests(Backend backend) : PageTest(backend)
         var stored = Conversations.Since(Backend.Services.GetRequiredService<Stores>(), $"{id}-CSI", DateTimeOffset.MinValue);
         Assert.Contains(stored, x => (string)x["whatsApp"]?["text"] == "See you at ten");
     }
+
+    [Fact]
+    public async Task Chat_connects_when_it_is_the_second_tab_for_want_of_an_event_set()
+    {
+        var id = await Post("CSI", new { name = "Karim", phone = "0770" });
+        var tabs = Render<TicketTabs<CSIEventListDTO>>(p => p
+            .Add(x => x.TheItem, new CSIDTO { ID = id, Name = "Karim", Phone = "0770" })
+            .Add(x => x.TicketTypeName, "CSI"));
+
+        await tabs.InvokeAsync(() => tabs.FindAll(".mud-tab").Single(x => x.TextContent.Contains("Chat")).Click());
+
+        tabs.WaitForAssertion(() => Assert.Contains("Connected", tabs.Find(".connection-info").TextContent), Wait);
+    }
 }

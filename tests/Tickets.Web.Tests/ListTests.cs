@@ -180,3 +180,42 @@ public class CSIListTests(Backend backend) : PageTest(backend)
         app.WaitForAssertion(() => Assert.Contains(app.FindAll(".mud-dialog input"), x => x.GetAttribute("value") == name), Wait);
     }
 }
+
+[CollectionDefinition(nameof(AheadOfUtc), DisableParallelization = true)]
+public class AheadOfUtc;
+
+/// <summary>The lists in a time zone ahead of UTC (Baghdad's). The zone is the whole process's, so these run alone.</summary>
+[Collection(nameof(AheadOfUtc))]
+public class AheadOfUtcListTests(Backend backend) : PageTest(backend)
+{
+    [Theory]
+    [InlineData("/ServiceBookingList", "ServiceBooking", "Booking Date")]
+    [InlineData("/VehicleEvaluationList", "VehicleEvaluation", "Booking Date")]
+    [InlineData("/ServiceReminderList", "ServiceReminder", "Requested Date")]
+    [InlineData("/AppointmentConfirmationList", "AppointmentConfirmation", "Appointment Date")]
+    public async Task A_ticket_with_no_date_shows_an_empty_date(string url, string set, string column)
+    {
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Baghdad");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            var id = await Post(set, new { name = "No Date", phone = "0770" });
+            var app = Open(url);
+            if (set == "AppointmentConfirmation") // its default filter, from today on, is removed first
+            {
+                app.WaitForAssertion(() => { Assert.NotEmpty(app.FindAll("button.filter-button.filtered")); Assert.Empty(app.FindAll(".filters-panel")); }, Wait);
+                await app.InvokeAsync(() => app.Find("button.filter-button.filtered").Click());
+                await app.InvokeAsync(() => app.Find(".filters-panel .remove-filter-button").Click());
+            }
+
+            app.WaitForAssertion(() => Assert.Equal("", app.FindAll("tbody tr")
+                .Single(x => x.QuerySelector("a.form-link")?.TextContent == id).QuerySelector($"td[data-label='{column}']").TextContent.Trim()), Wait);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+}

@@ -657,7 +657,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
     [Inject]
     ODataQuery ODataQuery { get; set; } = default!;
 
-    int chatTabIndex = 2;
+    int chatTabIndex => EventEntitySet != null ? 2 : 1;
     int ActiveTabIndex;
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -702,7 +702,15 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
             ChatMessageInput = "";
 
             var token = await IdentityStore.GetTokenAsync();
-            await hubConnection!.SendAsync("ToggleAssignedToAgent", TheItem!.Phone, TheItem.ID, TicketTypeName, token.UserData!.ID);
+            try
+            {
+                await hubConnection!.SendAsync("ToggleAssignedToAgent", TheItem!.Phone, TheItem.ID, TicketTypeName, token.UserData!.ID);
+            }
+            catch (Exception ex)
+            {
+                ChangingAssignment = false;
+                Message.Error($"The assignment was not changed: {ex.Message}");
+            }
             StateHasChanged();
         }
     }
@@ -722,7 +730,16 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
             isLocalMessage = true
         }));
 
-        await hubConnection!.SendAsync("SendTextMessage",  TheItem!.Phone, TheItem.ID, tempId, TicketTypeName,TheItem.Brand?.Value, ChatMessageInput);
+        try
+        {
+            await hubConnection!.SendAsync("SendTextMessage",  TheItem!.Phone, TheItem.ID, tempId, TicketTypeName,TheItem.Brand?.Value, ChatMessageInput);
+        }
+        catch (Exception ex)
+        {
+            messages.RemoveAll(x => x["id"].ToObject<Guid>() == tempId);
+            Message.Error($"The message was not sent: {ex.Message}");
+            return;
+        }
 
         ChatMessageInput = "";
     }

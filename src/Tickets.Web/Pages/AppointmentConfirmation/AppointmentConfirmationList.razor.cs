@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using MudBlazor;
 using ShiftSoftware.ShiftBlazor.Components;
+using ShiftSoftware.ShiftBlazor.Services;
 using ShiftSoftware.ShiftIdentity.Core.DTOs.Company;
 using ShiftSoftware.ShiftIdentity.Core.DTOs.CompanyBranch;
 using ShiftSoftware.TypeAuth.Core.Actions;
@@ -34,6 +35,9 @@ public class AppointmentConfirmationList : ComponentBase
 
     [Inject]
     private IConfiguration Configuration { get; set; } = null!;
+
+    [Inject]
+    private MessageService Message { get; set; } = null!;
 
     public ShiftList<AppointmentConfirmationListDTO> ShiftList { get; set; } = null!;
 
@@ -92,7 +96,7 @@ public class AppointmentConfirmationList : ComponentBase
 
         AddPropertyColumn(builder, 61, x => x.AppointmentDate.DateTime, "Appointment Date", format: "F", headerClass: "whitespace-nowrap", cellTemplate: context => cellBuilder =>
         {
-            if (context?.Item?.AppointmentDate.DateTime > DateTimeOffset.MinValue)
+            if (context?.Item?.AppointmentDate.DateTime > DateTime.MinValue)
                 cellBuilder.AddContent(67, context.Item.AppointmentDate.DateTime);
         });
 
@@ -165,7 +169,10 @@ public class AppointmentConfirmationList : ComponentBase
     {
         var keys = ShiftList.SelectedItems?.Select(x => x.ID);
 
-        await httpClient.PostAsJsonAsync("/api/AppointmentConfirmation/ConfirmAppointment", keys);
+        var response = await httpClient.PostAsJsonAsync("/api/AppointmentConfirmation/ConfirmAppointment", keys);
+
+        if (!response.IsSuccessStatusCode)
+            Message.Error("The selected appointments were not confirmed.");
 
         await ShiftList.DataGrid.ReloadServerData();
     }

@@ -87,7 +87,7 @@ namespace Tickets.Web.Pages.ServiceBooking
 
             AddPropertyColumn(columns, 100, x => x.BookingDate.DateTime, "Booking Date", "whitespace-nowrap", "F", context => cell =>
             {
-                if (context?.Item?.BookingDate.DateTime > DateTimeOffset.MinValue)
+                if (context?.Item?.BookingDate.DateTime > DateTime.MinValue)
                     cell.AddContent(0, context.Item.BookingDate.DateTime);
             });
 
