@@ -43,6 +43,7 @@ public class FormTests(Backend backend) : PageTest(backend)
         Field(app, "Phone").Change("0750222");
         Field(app, "Date").Click();
         await Click(app, "15", "button.mud-day");
+        app.WaitForAssertion(() => Assert.Equal("00:00", Field(app, "Time").GetAttribute("value")), Wait); // the picked day has reached the item
         await Click(app, "Save");
 
         app.WaitForAssertion(() => Assert.Contains(app.FindAll("button"), x => x.TextContent.Trim() == "Edit"), Wait);
