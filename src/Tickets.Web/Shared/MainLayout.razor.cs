@@ -63,7 +63,7 @@ public class MainLayout : ShiftMainLayout
                 layoutContent.AddAttribute(10, "ChildContent", (RenderFragment)(appBarContent =>
                 {
                     appBarContent.OpenComponent<MudIconButton>(11);
-                    appBarContent.AddComponentParameter(12, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 18h18v-2H3v2zm0-5h18v-2H3v2zm0-7v2h18V6H3z\"/>");
+                    appBarContent.AddComponentParameter(12, "Icon", Icons.Material.Filled.Menu);
                     appBarContent.AddComponentParameter(13, "Color", Color.Inherit);
                     appBarContent.AddComponentParameter(14, "Edge", Edge.Start);
                     appBarContent.AddComponentParameter(15, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, e => DrawerToggle()));

@@ -29,7 +29,7 @@ public class TicketPriorityChip : ComponentBase
         }
 
         __builder.OpenComponent<MudChip<string>>(0);
-        __builder.AddComponentParameter(1, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M14.4 6L14 4H5v17h2v-7h5.6l.4 2h7V6z\"/>");
+        __builder.AddComponentParameter(1, "Icon", Icons.Material.Filled.Flag);
         __builder.AddComponentParameter(2, "Variant", (Variant?)Variant.Text);
         __builder.AddComponentParameter(3, "Color", (Color?)ChipColor);
         __builder.AddAttribute(4, "ChildContent", (RenderFragment)(contentBuilder =>

@@ -7,7 +7,7 @@ namespace Tickets.Web.Shared;
 
 public class TicketPrioritySelectItemList : ComponentBase
 {
-    private const string FlagIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M14.4 6L14 4H5v17h2v-7h5.6l.4 2h7V6z\"/>";
+    private const string FlagIcon = Icons.Material.Filled.Flag;
 
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {

@@ -26,8 +26,8 @@ namespace Tickets.Web.Shared;
 public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
     where TEventListDTO : TicketEventListDTOBase, ITicketEventListDTO, new()
 {
-    const string SpinIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"m19 8-4 4h3c0 3.31-2.69 6-6 6-1.01 0-1.97-.25-2.8-.7l-1.46 1.46C8.97 19.54 10.43 20 12 20c4.42 0 8-3.58 8-8h3l-4-4zM6 12c0-3.31 2.69-6 6-6 1.01 0 1.97.25 2.8.7l1.46-1.46C15.03 4.46 13.57 4 12 4c-4.42 0-8 3.58-8 8H1l4 4 4-4H6z\"/>";
-    const string BotIcon = "<g><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g><g><g><path d=\"M17.6,9.48l1.84-3.18c0.16-0.31,0.04-0.69-0.26-0.85c-0.29-0.15-0.65-0.06-0.83,0.22l-1.88,3.24 c-2.86-1.21-6.08-1.21-8.94,0L5.65,5.67c-0.19-0.29-0.58-0.38-0.87-0.2C4.5,5.65,4.41,6.01,4.56,6.3L6.4,9.48 C3.3,11.25,1.28,14.44,1,18h22C22.72,14.44,20.7,11.25,17.6,9.48z M7,15.25c-0.69,0-1.25-0.56-1.25-1.25 c0-0.69,0.56-1.25,1.25-1.25S8.25,13.31,8.25,14C8.25,14.69,7.69,15.25,7,15.25z M17,15.25c-0.69,0-1.25-0.56-1.25-1.25 c0-0.69,0.56-1.25,1.25-1.25s1.25,0.56,1.25,1.25C18.25,14.69,17.69,15.25,17,15.25z\"/></g></g>";
+    const string SpinIcon = Icons.Material.Filled.Cached;
+    const string BotIcon = Icons.Material.Outlined.Android;
 
     [Parameter]
     public RenderFragment? TicketInfo { get; set; }
@@ -68,7 +68,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
     {
         builder.OpenComponent<MudTabPanel>(4);
         builder.AddComponentParameter(5, "Text", "Ticket");
-        builder.AddComponentParameter(6, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M11 7h2v2h-2zm0 4h2v6h-2zm1-9C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.41 0-8-3.59-8-8s3.59-8 8-8 8 3.59 8 8-3.59 8-8 8z\"/>");
+        builder.AddComponentParameter(6, "Icon", Icons.Material.Outlined.Info);
         builder.AddAttribute(7, "ChildContent", (RenderFragment)(tabBuilder => tabBuilder.AddContent(8, TicketInfo)));
         builder.CloseComponent();
 
@@ -76,7 +76,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
         {
             builder.OpenComponent<MudTabPanel>(9);
             builder.AddComponentParameter(10, "Text", "Events");
-            builder.AddComponentParameter(11, "Icon", "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M19,4h-1V2h-2v2H8V2H6v2H5C3.89,4,3.01,4.9,3.01,6L3,20c0,1.1,0.89,2,2,2h14c1.1,0,2-0.9,2-2V6C21,4.9,20.1,4,19,4z M19,20 H5V10h14V20z M19,8H5V6h14V8z M9,14H7v-2h2V14z M13,14h-2v-2h2V14z M17,14h-2v-2h2V14z M9,18H7v-2h2V18z M13,18h-2v-2h2V18z M17,18 h-2v-2h2V18z\"/></g>");
+            builder.AddComponentParameter(11, "Icon", Icons.Material.Outlined.CalendarMonth);
             builder.AddAttribute(12, "ChildContent", (RenderFragment)BuildEventsTab);
             builder.CloseComponent();
         }
@@ -85,7 +85,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
         {
             builder.OpenComponent<MudTabPanel>(97);
             builder.AddComponentParameter(98, "Text", "Chat");
-            builder.AddComponentParameter(99, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M4 4h16v12H5.17L4 17.17V4m0-2c-1.1 0-1.99.9-1.99 2L2 22l4-4h14c1.1 0 2-.9 2-2V4c0-1.1-.9-2-2-2H4zm2 10h8v2H6v-2zm0-3h12v2H6V9zm0-3h12v2H6V6z\"/>");
+            builder.AddComponentParameter(99, "Icon", Icons.Material.Outlined.Chat);
             builder.AddAttribute(100, "ChildContent", (RenderFragment)(tabBuilder =>
             {
                 tabBuilder.OpenComponent<MudPaper>(101);
@@ -213,7 +213,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
                 cellBuilder.AddAttribute(88, "ChildContent", (RenderFragment)(tooltipBuilder =>
                 {
                     tooltipBuilder.OpenComponent<MudIconButton>(89);
-                    tooltipBuilder.AddComponentParameter(90, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M20 2H4c-1.1 0-1.99.9-1.99 2L2 22l4-4h14c1.1 0 2-.9 2-2V4c0-1.1-.9-2-2-2zm-2 12H6v-2h12v2zm0-3H6V9h12v2zm0-3H6V6h12v2z\"/>");
+                    tooltipBuilder.AddComponentParameter(90, "Icon", Icons.Material.Filled.Message);
                     tooltipBuilder.AddComponentParameter(91, "Color", Color.Info);
                     tooltipBuilder.CloseComponent();
                 }));
@@ -303,7 +303,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
         else if (hubConnection?.State == HubConnectionState.Disconnected)
         {
             builder.OpenComponent<MudChip<string>>(152);
-            builder.AddComponentParameter(153, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M17 7h-4v1.9h4c1.71 0 3.1 1.39 3.1 3.1 0 1.43-.98 2.63-2.31 2.98l1.46 1.46C20.88 15.61 22 13.95 22 12c0-2.76-2.24-5-5-5zm-1 4h-2.19l2 2H16zM2 4.27l3.11 3.11C3.29 8.12 2 9.91 2 12c0 2.76 2.24 5 5 5h4v-1.9H7c-1.71 0-3.1-1.39-3.1-3.1 0-1.59 1.21-2.9 2.76-3.07L8.73 11H8v2h2.73L13 15.27V17h1.73l4.01 4L20 19.74 3.27 3 2 4.27z\"/><path d=\"M0 24V0\" fill=\"none\"/>");
+            builder.AddComponentParameter(153, "Icon", Icons.Material.Filled.LinkOff);
             builder.AddComponentParameter(154, "Color", Color.Error);
             builder.AddAttribute(155, "ChildContent", (RenderFragment)(chipBuilder => chipBuilder.AddContent(156, "Disconnected")));
             builder.CloseComponent();
@@ -311,7 +311,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
         else if (hubConnection?.State == HubConnectionState.Connected)
         {
             builder.OpenComponent<MudChip<string>>(157);
-            builder.AddComponentParameter(158, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17 4h3v16h-3zM5 14h3v6H5zm6-5h3v11h-3z\"/>");
+            builder.AddComponentParameter(158, "Icon", Icons.Material.Filled.SignalCellularAlt);
             builder.AddComponentParameter(159, "Color", Color.Success);
             builder.AddAttribute(160, "ChildContent", (RenderFragment)(chipBuilder => chipBuilder.AddContent(161, "Connected")));
             builder.CloseComponent();
@@ -367,7 +367,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
                     {
                         builder.OpenComponent<MudIcon>(179);
                         builder.AddComponentParameter(180, "Size", Size.Small);
-                        builder.AddComponentParameter(181, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M11.99 2C6.47 2 2 6.48 2 12s4.47 10 9.99 10C17.52 22 22 17.52 22 12S17.52 2 11.99 2zM12 20c-4.42 0-8-3.58-8-8s3.58-8 8-8 8 3.58 8 8-3.58 8-8 8zm.5-13H11v6l5.25 3.15.75-1.23-4.5-2.67z\"/>");
+                        builder.AddComponentParameter(181, "Icon", Icons.Material.Outlined.Schedule);
                         builder.CloseComponent();
                     }
                     else
@@ -383,14 +383,14 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
                 {
                     builder.OpenComponent<MudIcon>(186);
                     builder.AddComponentParameter(187, "Size", Size.Small);
-                    builder.AddComponentParameter(188, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M20 2H8c-1.1 0-2 .9-2 2v12c0 1.1.9 2 2 2h12c1.1 0 2-.9 2-2V4c0-1.1-.9-2-2-2zm-7.53 12L9 10.5l1.4-1.41 2.07 2.08L17.6 6 19 7.41 12.47 14zM4 6H2v14c0 1.1.9 2 2 2h14v-2H4V6z\"/>");
+                    builder.AddComponentParameter(188, "Icon", Icons.Material.Filled.LibraryAddCheck);
                     builder.CloseComponent();
                 }
                 else if (message["rejected"] != null && message["rejected"].ToObject<bool>())
                 {
                     builder.OpenComponent<MudIcon>(189);
                     builder.AddComponentParameter(190, "Size", Size.Small);
-                    builder.AddComponentParameter(191, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M20 2H4c-1.1 0-1.99.9-1.99 2L2 22l4-4h14c1.1 0 2-.9 2-2V4c0-1.1-.9-2-2-2zm-7 12h-2v-2h2v2zm0-4h-2V6h2v4z\"/>");
+                    builder.AddComponentParameter(191, "Icon", Icons.Material.Filled.SmsFailed);
                     builder.AddComponentParameter(192, "Color", Color.Error);
                     builder.CloseComponent();
                 }
@@ -398,7 +398,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
                 {
                     builder.OpenComponent<MudIcon>(193);
                     builder.AddComponentParameter(194, "Size", Size.Small);
-                    builder.AddComponentParameter(195, "Icon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41L9 16.17z\"/>");
+                    builder.AddComponentParameter(195, "Icon", Icons.Material.Outlined.Check);
                     builder.CloseComponent();
                 }
                 builder.CloseElement();
@@ -504,7 +504,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
 
         builder.OpenComponent<MudButton>(231);
         builder.AddComponentParameter(232, "Disabled", ChatMessageInput.Trim().Length == 0 || hubConnection?.State != HubConnectionState.Connected);
-        builder.AddComponentParameter(233, "StartIcon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M4.01 6.03l7.51 3.22-7.52-1 .01-2.22m7.5 8.72L4 17.97v-2.22l7.51-1M2.01 3L2 10l15 2-15 2 .01 7L23 12 2.01 3z\"/>");
+        builder.AddComponentParameter(233, "StartIcon", Icons.Material.Outlined.Send);
         builder.AddComponentParameter(234, "Color", Color.Error);
         builder.AddComponentParameter(235, "Style", "padding: 10px 15px;");
         builder.AddComponentParameter(236, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, SendMessage));

@@ -68,7 +68,7 @@ public class UpdateStatusButton<T> : ComponentBase where T : ShiftEntityListDTO,
         __builder.AddAttribute(7, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
         {
             __builder2.OpenComponent<global::MudBlazor.MudIcon>(8);
-            __builder2.AddComponentParameter(9, "Icon", (object)@"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z""/>");
+            __builder2.AddComponentParameter(9, "Icon", (object)Icons.Material.Filled.Edit);
             __builder2.CloseComponent();
             __builder2.AddMarkupContent(10, "\n    Update Status\n");
         }

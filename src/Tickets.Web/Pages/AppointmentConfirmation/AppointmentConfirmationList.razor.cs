@@ -24,9 +24,9 @@ namespace Tickets.Web.Pages.AppointmentConfirmation;
 [Authorize]
 public class AppointmentConfirmationList : ComponentBase
 {
-    private const string ConfirmIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z\"/>";
+    private const string ConfirmIcon = Icons.Material.Filled.Check;
 
-    private const string RescheduleIcon = "<rect fill=\"none\" height=\"24\" width=\"24\"/><path d=\"M12,22H5c-1.11,0-2-0.9-2-2L3.01,6c0-1.1,0.88-2,1.99-2h1V2h2v2h8V2h2v2h1c1.1,0,2,0.9,2,2v6h-2v-2H5v10h7V22z M22.13,16.99 l0.71-0.71c0.39-0.39,0.39-1.02,0-1.41l-0.71-0.71c-0.39-0.39-1.02-0.39-1.41,0l-0.71,0.71L22.13,16.99z M21.42,17.7l-5.3,5.3H14 v-2.12l5.3-5.3L21.42,17.7z\"/>";
+    private const string RescheduleIcon = Icons.Material.Filled.EditCalendar;
 
     private const string Styles = "<style>\n    .form-link {\n        color: var(--mud-palette-primary);\n    }\n\n        .form-link:hover {\n            text-decoration: underline;\n        }\n</style>";
 
