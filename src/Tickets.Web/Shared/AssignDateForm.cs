@@ -19,7 +19,7 @@ public class AssignDateForm : ShiftForm<AssignDateForm, AssignDateDTO>
         builder.OpenComponent<ShiftEntityForm<AssignDateDTO>>(0);
         builder.AddComponentParameter(1, "Action", $"{TicketType?.Replace("ListDTO", "")}/AssignDate");
         builder.AddComponentParameter(2, "SubmitText", "Assign");
-        builder.AddComponentParameter(3, "OnSaveAction", (FormOnSaveAction?)FormOnSaveAction.CreateOrUpdateAndClose);
+        builder.AddComponentParameter(3, "OnSaveAction", FormOnSaveAction.CreateOrUpdateAndClose);
         builder.AddComponentParameter(4, "Title", "Assign Date");
         builder.AddComponentParameter(5, "Mode", Mode);
         builder.AddComponentParameter(6, "ModeChanged", EventCallback.Factory.Create<FormModes>(this, value => Mode = value));

@@ -46,7 +46,7 @@ public class AppointmentConfirmationList : ComponentBase
         builder.OpenComponent<ShiftList<AppointmentConfirmationListDTO>>(0);
         builder.AddComponentParameter(1, "EntitySet", "AppointmentConfirmation");
         builder.AddComponentParameter(2, "Title", "Appointment Confirmations");
-        builder.AddComponentParameter(3, "TypeAuthAction", (ShiftSoftware.TypeAuth.Core.Actions.Action)SolsaTo.ActionTrees.Tickets.AppointmentConfirmations);
+        builder.AddComponentParameter(3, "TypeAuthAction", SolsaTo.ActionTrees.Tickets.AppointmentConfirmations);
         builder.AddComponentParameter(4, "EnableSelection", true);
         builder.AddComponentParameter(5, "ComponentType", typeof(AppointmentConfirmationForm));
         builder.AddComponentParameter(6, "Dense", true);
@@ -103,7 +103,7 @@ public class AppointmentConfirmationList : ComponentBase
         AddPropertyColumn(builder, 69, x => x.TicketStatus, "Status", cellTemplate: context => cellBuilder =>
         {
             cellBuilder.OpenComponent<TicketStatusChip>(73);
-            cellBuilder.AddComponentParameter(74, "TicketStatus", (TicketStatuses?)context.Item?.TicketStatus);
+            cellBuilder.AddComponentParameter(74, "TicketStatus", context.Item?.TicketStatus);
             cellBuilder.CloseComponent();
         });
 

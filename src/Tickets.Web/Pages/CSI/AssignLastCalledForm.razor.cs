@@ -23,8 +23,8 @@ public class AssignLastCalledForm : ShiftSoftware.ShiftBlazor.Components.ShiftFo
         builder.OpenComponent<ShiftSoftware.ShiftBlazor.Components.ShiftEntityForm<UpdateLastCalledDTO>>(0);
         builder.AddComponentParameter(1, "Action", "CSI/UpdateLastCalled");
         builder.AddComponentParameter(2, "Title", "Update Last Called Date");
-        builder.AddComponentParameter(3, "OnSaveAction", (FormOnSaveAction?)FormOnSaveAction.CloseFormOnSave);
-        builder.AddComponentParameter(4, "TypeAuthAction", (ShiftSoftware.TypeAuth.Core.Actions.Action)SolsaTo.ActionTrees.Tickets.CSI);
+        builder.AddComponentParameter(3, "OnSaveAction", FormOnSaveAction.CloseFormOnSave);
+        builder.AddComponentParameter(4, "TypeAuthAction", SolsaTo.ActionTrees.Tickets.CSI);
         builder.AddComponentParameter(5, "Mode", Mode);
         builder.AddComponentParameter(6, "ModeChanged", EventCallback.Factory.Create<FormModes>(this, value => Mode = value));
         builder.AddComponentParameter(7, "Value", TheItem);

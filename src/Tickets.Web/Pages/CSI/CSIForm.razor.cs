@@ -46,7 +46,7 @@ namespace Tickets.Web.Pages.CSI
             builder.AddComponentParameter(1, "EventEntitySet", "CSIEvent");
             builder.AddComponentParameter(2, "TheItem", TheItem);
             builder.AddComponentParameter(3, "TicketTypeName", TicketTypes.CSI);
-            builder.AddComponentParameter(4, "Action", (ShiftSoftware.TypeAuth.Core.Actions.Action)global::SolsaTo.ActionTrees.Tickets.CSI);
+            builder.AddComponentParameter(4, "Action", SolsaTo.ActionTrees.Tickets.CSI);
             builder.AddComponentParameter(5, "TicketInfo", (RenderFragment)BuildTicketInfo);
             builder.CloseComponent();
         }

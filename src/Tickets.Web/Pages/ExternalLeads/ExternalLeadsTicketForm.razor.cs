@@ -33,7 +33,7 @@ public class ExternalLeadsTicketForm : ShiftForm<ExternalLeadsTicketForm, Extern
         builder.OpenComponent<ShiftEntityForm<ExternalLeadsDTO>>(0);
         builder.AddComponentParameter(1, "Action", "ExternalLeads");
         builder.AddComponentParameter(2, "Title", "External Leads Ticket");
-        builder.AddComponentParameter(3, "TypeAuthAction", (ShiftSoftware.TypeAuth.Core.Actions.Action)SolsaTo.ActionTrees.Tickets.ExternalLeads);
+        builder.AddComponentParameter(3, "TypeAuthAction", SolsaTo.ActionTrees.Tickets.ExternalLeads);
         builder.AddComponentParameter(4, "Mode", Mode);
         builder.AddComponentParameter(5, "ModeChanged", EventCallback.Factory.Create<FormModes>(this, value => Mode = value));
         builder.AddComponentParameter(6, "Value", TheItem);
@@ -48,9 +48,9 @@ public class ExternalLeadsTicketForm : ShiftForm<ExternalLeadsTicketForm, Extern
     {
         tabs.OpenComponent<TicketTabs<ExternalLeadsEventListDTO>>(11);
         tabs.AddComponentParameter(12, "EventEntitySet", "ExternalLeadsEvent");
-        tabs.AddComponentParameter(13, "TheItem", (Tickets.Shared.DTOs.TicketDTOBase)TheItem);
+        tabs.AddComponentParameter(13, "TheItem", TheItem);
         tabs.AddComponentParameter(14, "TicketTypeName", TicketTypes.ExternalLeads);
-        tabs.AddComponentParameter(15, "Action", (ShiftSoftware.TypeAuth.Core.Actions.Action)SolsaTo.ActionTrees.Tickets.ExternalLeads);
+        tabs.AddComponentParameter(15, "Action", SolsaTo.ActionTrees.Tickets.ExternalLeads);
         tabs.AddAttribute(16, "TicketInfo", (RenderFragment)BuildTicketInfo);
         tabs.CloseComponent();
     }

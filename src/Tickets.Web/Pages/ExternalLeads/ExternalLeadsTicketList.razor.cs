@@ -29,7 +29,7 @@ public class ExternalLeadsTicketList : ComponentBase
         builder.OpenComponent<ShiftSoftware.ShiftBlazor.Components.ShiftList<ExternalLeadsListDTO>>(0);
         builder.AddComponentParameter(1, "EntitySet", "ExternalLeads");
         builder.AddComponentParameter(2, "Title", "External Leads");
-        builder.AddComponentParameter(3, "TypeAuthAction", (ShiftSoftware.TypeAuth.Core.Actions.Action)SolsaTo.ActionTrees.Tickets.ExternalLeads);
+        builder.AddComponentParameter(3, "TypeAuthAction", SolsaTo.ActionTrees.Tickets.ExternalLeads);
         builder.AddComponentParameter(4, "DisableAdd", true);
         builder.AddComponentParameter(5, "EnableSelection", true);
         builder.AddComponentParameter(6, "ComponentType", typeof(ExternalLeadsTicketForm));

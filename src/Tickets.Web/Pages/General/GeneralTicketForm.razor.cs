@@ -14,12 +14,10 @@ using System;
 using System.Linq.Expressions;
 using System.Text.Json;
 using Tickets.Shared.ConstantsAndLookups;
-using Tickets.Shared.DTOs;
 using Tickets.Shared.DTOs.GeneralTicket;
 using Tickets.Shared.Enums;
 using Tickets.Web.Shared;
 using SolsaTo.Models.Enums;
-using TypeAuthAction = ShiftSoftware.TypeAuth.Core.Actions.Action;
 
 namespace Tickets.Web.Pages.General
 {
@@ -35,7 +33,7 @@ namespace Tickets.Web.Pages.General
             builder.OpenComponent<ShiftEntityForm<GeneralTicketDTO>>(0);
             builder.AddComponentParameter(1, "Action", "GeneralTicket");
             builder.AddComponentParameter(2, "Title", "General Ticket");
-            builder.AddComponentParameter(3, "TypeAuthAction", (TypeAuthAction)SolsaTo.ActionTrees.Tickets.GeneralInquiry);
+            builder.AddComponentParameter(3, "TypeAuthAction", SolsaTo.ActionTrees.Tickets.GeneralInquiry);
             builder.AddComponentParameter(4, "Mode", Mode);
             builder.AddComponentParameter(5, "ModeChanged", EventCallback.Factory.Create<FormModes>(this, value => Mode = value));
             builder.AddComponentParameter(6, "Value", TheItem);
@@ -50,9 +48,9 @@ namespace Tickets.Web.Pages.General
         {
             builder.OpenComponent<TicketTabs<GeneralTicketEventListDTO>>(11);
             builder.AddComponentParameter(12, "EventEntitySet", "GeneralTicketEvent");
-            builder.AddComponentParameter(13, "TheItem", (TicketDTOBase)TheItem);
+            builder.AddComponentParameter(13, "TheItem", TheItem);
             builder.AddComponentParameter(14, "TicketTypeName", TicketTypes.GeneralTicket);
-            builder.AddComponentParameter(15, "Action", (TypeAuthAction)SolsaTo.ActionTrees.Tickets.GeneralInquiry);
+            builder.AddComponentParameter(15, "Action", SolsaTo.ActionTrees.Tickets.GeneralInquiry);
             builder.AddAttribute(16, "TicketInfo", (RenderFragment)BuildTicketInfo);
             builder.CloseComponent();
         }
@@ -195,7 +193,7 @@ namespace Tickets.Web.Pages.General
                 {
                     builder.OpenComponent<MudSelectItem<TEnum>>(sequence);
                     builder.AddComponentParameter(sequence + 1, "Value", option);
-                    builder.AddAttribute(sequence + 2, "ChildContent", (RenderFragment)(text => text.AddContent(sequence + 3, ((Enum)option).Describe())));
+                    builder.AddAttribute(sequence + 2, "ChildContent", (RenderFragment)(text => text.AddContent(sequence + 3, option.Describe())));
                     builder.CloseComponent();
                 }
             };

@@ -190,7 +190,7 @@ namespace Tickets.Web.Pages.LostAUIO
                 columns.OpenComponent<ForeignColumn<LostAUIOListDTO, string, PublicUserListDTO>>(115);
                 columns.AddComponentParameter(116, "Title", "Creatd By");
                 columns.AddComponentParameter(117, "HeaderClass", "whitespace-nowrap");
-                columns.AddComponentParameter(118, "Filterable", (bool?)false);
+                columns.AddComponentParameter(118, "Filterable", false);
                 columns.AddComponentParameter(119, "EntitySet", "IdentityPublicUser");
                 columns.AddComponentParameter(120, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
                 columns.AddComponentParameter(121, "Property", (Expression<Func<LostAUIOListDTO, string>>)(x => x.CreatedByUserID));
@@ -199,7 +199,7 @@ namespace Tickets.Web.Pages.LostAUIO
                 columns.OpenComponent<ForeignColumn<LostAUIOListDTO, string, PublicUserListDTO>>(123);
                 columns.AddComponentParameter(124, "Title", "Last Saved By");
                 columns.AddComponentParameter(125, "HeaderClass", "whitespace-nowrap");
-                columns.AddComponentParameter(126, "Filterable", (bool?)false);
+                columns.AddComponentParameter(126, "Filterable", false);
                 columns.AddComponentParameter(127, "EntitySet", "IdentityPublicUser");
                 columns.AddComponentParameter(128, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
                 columns.AddComponentParameter(129, "Property", (Expression<Func<LostAUIOListDTO, string>>)(x => x.LastSavedByUserID));

@@ -299,7 +299,7 @@ namespace Tickets.Web.Pages.SSC
             {
                 builder.OpenComponent<MudSelectItem<T>>(0);
                 builder.AddComponentParameter(1, "Value", entity);
-                builder.AddAttribute(2, "ChildContent", (RenderFragment)(item => item.AddContent(0, ((Enum)entity).Describe())));
+                builder.AddAttribute(2, "ChildContent", (RenderFragment)(item => item.AddContent(0, entity.Describe())));
                 builder.CloseComponent();
             }
         }

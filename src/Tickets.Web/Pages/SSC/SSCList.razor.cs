@@ -146,7 +146,7 @@ public class SSCList : ComponentBase
             columns.OpenComponent<ForeignColumn<SSCListDTO, string, PublicUserListDTO>>(87);
             columns.AddAttribute(88, "Title", "Creatd By");
             columns.AddAttribute(89, "HeaderClass", "whitespace-nowrap");
-            columns.AddAttribute(90, "Filterable", (bool?)false);
+            columns.AddAttribute(90, "Filterable", false);
             columns.AddAttribute(91, "EntitySet", "IdentityPublicUser");
             columns.AddAttribute(92, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
             columns.AddAttribute(93, "Property", (Expression<Func<SSCListDTO, string>>)(x => x.CreatedByUserID));
@@ -155,7 +155,7 @@ public class SSCList : ComponentBase
             columns.OpenComponent<ForeignColumn<SSCListDTO, string, PublicUserListDTO>>(95);
             columns.AddAttribute(96, "Title", "Last Saved By");
             columns.AddAttribute(97, "HeaderClass", "whitespace-nowrap");
-            columns.AddAttribute(98, "Filterable", (bool?)false);
+            columns.AddAttribute(98, "Filterable", false);
             columns.AddAttribute(99, "EntitySet", "IdentityPublicUser");
             columns.AddAttribute(100, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
             columns.AddAttribute(101, "Property", (Expression<Func<SSCListDTO, string>>)(x => x.LastSavedByUserID));

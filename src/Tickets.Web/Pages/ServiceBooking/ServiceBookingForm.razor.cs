@@ -83,7 +83,7 @@ namespace Tickets.Web.Pages.ServiceBooking
                     team.OpenComponent<ShiftAutocomplete<TeamListDTO>>(0);
                     AddAutocompleteParameters(team, "Team", "IdentityTeam", () => TheItem.Team, TheItem.Team, value => TheItem.Team = value);
                     team.AddComponentParameter(7, "Disabled", TheItem.CompanyBranch == null);
-                    team.AddComponentParameter(8, "Filter", new Action<ODataFilterGenerator>(x => x.Add(new Action<ODataFilter>(FilterTeamsByBranchCompany))));
+                    team.AddComponentParameter(8, "Filter", new Action<ODataFilterGenerator>(x => x.Add(FilterTeamsByBranchCompany)));
                     team.CloseComponent();
                 });
 

@@ -35,7 +35,7 @@ namespace Tickets.Web.Pages.ServiceBooking
             builder.OpenComponent<ShiftSoftware.ShiftBlazor.Components.ShiftList<ServiceBookingListDTO>>(0);
             builder.AddComponentParameter(1, "EntitySet", "ServiceBooking");
             builder.AddComponentParameter(2, "Title", "Service Booking");
-            builder.AddComponentParameter(3, "TypeAuthAction", (ShiftSoftware.TypeAuth.Core.Actions.Action)SolsaTo.ActionTrees.Tickets.ServiceBooking);
+            builder.AddComponentParameter(3, "TypeAuthAction", SolsaTo.ActionTrees.Tickets.ServiceBooking);
             builder.AddComponentParameter(4, "EnableSelection", true);
             builder.AddComponentParameter(5, "DisableActionColumn", true);
             builder.AddComponentParameter(6, "Dense", true);
@@ -147,7 +147,7 @@ namespace Tickets.Web.Pages.ServiceBooking
             if (userColumn)
             {
                 builder.AddComponentParameter(sequence + 2, "HeaderClass", "whitespace-nowrap");
-                builder.AddComponentParameter(sequence + 3, "Filterable", (bool?)false);
+                builder.AddComponentParameter(sequence + 3, "Filterable", false);
             }
             builder.AddComponentParameter(sequence + 4, "EntitySet", entitySet);
             builder.AddComponentParameter(sequence + 5, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));

@@ -33,7 +33,7 @@ public class TestDriveList : ComponentBase
         __builder.AddComponentParameter(4, "DisableActionColumn", true);
         __builder.AddComponentParameter(5, "ComponentType", typeof(TestDriveForm));
         __builder.AddComponentParameter(6, "ShowIDColumn", true);
-        __builder.AddComponentParameter(7, "TypeAuthAction", (ShiftSoftware.TypeAuth.Core.Actions.Action)SolsaTo.ActionTrees.Tickets.TestDrive);
+        __builder.AddComponentParameter(7, "TypeAuthAction", SolsaTo.ActionTrees.Tickets.TestDrive);
         __builder.AddComponentParameter(8, "EnableExport", true);
         __builder.AddComponentParameter(8, "EnableSelection", true);
         __builder.AddAttribute(9, "ToolbarStartTemplate", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
@@ -51,7 +51,7 @@ public class TestDriveList : ComponentBase
             __builder2.AddComponentParameter(16, "CellTemplate", (RenderFragment<CellContext<TestDriveListDTO>>)(context => (__builder3) =>
             {
                 __builder3.OpenComponent<TicketPriorityChip>(17);
-                __builder3.AddComponentParameter(18, "Priority", (context.Item as TestDriveListDTO)!.TicketPriority);
+                __builder3.AddComponentParameter(18, "Priority", context.Item.TicketPriority);
                 __builder3.CloseComponent();
             }
             ));
@@ -125,7 +125,7 @@ public class TestDriveList : ComponentBase
             __builder2.AddComponentParameter(75, "CellTemplate", (RenderFragment<CellContext<TestDriveListDTO>>)(context => (__builder3) =>
             {
                 __builder3.OpenComponent<TicketSourceChip>(76);
-                __builder3.AddComponentParameter(77, "TicketSource", (context.Item as TestDriveListDTO)?.TicketSource);
+                __builder3.AddComponentParameter(77, "TicketSource", context.Item?.TicketSource);
                 __builder3.CloseComponent();
             }
             ));
@@ -137,7 +137,7 @@ public class TestDriveList : ComponentBase
             __builder2.AddComponentParameter(82, "CellTemplate", (RenderFragment<CellContext<TestDriveListDTO>>)(context => (__builder3) =>
             {
                 __builder3.OpenComponent<TicketStatusChip>(83);
-                __builder3.AddComponentParameter(84, "TicketStatus", (context.Item as TestDriveListDTO)?.TicketStatus);
+                __builder3.AddComponentParameter(84, "TicketStatus", context.Item?.TicketStatus);
                 __builder3.CloseComponent();
             }
             ));
@@ -160,7 +160,7 @@ public class TestDriveList : ComponentBase
             __builder2.OpenComponent<ForeignColumn<TestDriveListDTO, string, PublicUserListDTO>>(98);
             __builder2.AddComponentParameter(99, "Title", "Creatd By");
             __builder2.AddComponentParameter(100, "HeaderClass", "whitespace-nowrap");
-            __builder2.AddComponentParameter(101, "Filterable", (bool?)false);
+            __builder2.AddComponentParameter(101, "Filterable", false);
             __builder2.AddComponentParameter(102, "EntitySet", "IdentityPublicUser");
             __builder2.AddComponentParameter(103, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
             __builder2.AddComponentParameter(104, "Property", (System.Linq.Expressions.Expression<Func<TestDriveListDTO, string>>)(x => x.CreatedByUserID));
@@ -169,7 +169,7 @@ public class TestDriveList : ComponentBase
             __builder2.OpenComponent<ForeignColumn<TestDriveListDTO, string, PublicUserListDTO>>(106);
             __builder2.AddComponentParameter(107, "Title", "Last Saved By");
             __builder2.AddComponentParameter(108, "HeaderClass", "whitespace-nowrap");
-            __builder2.AddComponentParameter(109, "Filterable", (bool?)false);
+            __builder2.AddComponentParameter(109, "Filterable", false);
             __builder2.AddComponentParameter(110, "EntitySet", "IdentityPublicUser");
             __builder2.AddComponentParameter(111, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
             __builder2.AddComponentParameter(112, "Property", (System.Linq.Expressions.Expression<Func<TestDriveListDTO, string>>)(x => x.LastSavedByUserID));

@@ -189,7 +189,7 @@ namespace Tickets.Web.Pages.VOC
             {
                 builder.OpenComponent<MudSelectItem<TEnum>>(0);
                 builder.AddComponentParameter(1, "Value", item);
-                builder.AddAttribute(2, "ChildContent", (RenderFragment)(text => text.AddContent(0, ((Enum)item).Describe())));
+                builder.AddAttribute(2, "ChildContent", (RenderFragment)(text => text.AddContent(0, item.Describe())));
                 builder.CloseComponent();
             }
         };

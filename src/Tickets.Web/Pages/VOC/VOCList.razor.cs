@@ -28,7 +28,7 @@ public class VOCList : ComponentBase
         builder.OpenComponent<ShiftList<VOCListDTO>>(0);
         builder.AddComponentParameter(1, "EntitySet", "VOC");
         builder.AddComponentParameter(2, "Title", "VOC");
-        builder.AddComponentParameter(3, "TypeAuthAction", (ShiftSoftware.TypeAuth.Core.Actions.Action)global::SolsaTo.ActionTrees.VOC.VOCAccess);
+        builder.AddComponentParameter(3, "TypeAuthAction", SolsaTo.ActionTrees.VOC.VOCAccess);
         builder.AddComponentParameter(4, "EnableSelection", true);
         builder.AddComponentParameter(5, "DisableActionColumn", true);
         builder.AddComponentParameter(6, "Dense", true);
@@ -169,7 +169,7 @@ public class VOCList : ComponentBase
             columnsBuilder.OpenComponent<ForeignColumn<VOCListDTO, string, PublicUserListDTO>>(84);
             columnsBuilder.AddComponentParameter(85, "Title", "Creatd By");
             columnsBuilder.AddComponentParameter(86, "HeaderClass", "whitespace-nowrap");
-            columnsBuilder.AddComponentParameter(87, "Filterable", (bool?)false);
+            columnsBuilder.AddComponentParameter(87, "Filterable", false);
             columnsBuilder.AddComponentParameter(88, "EntitySet", "IdentityPublicUser");
             columnsBuilder.AddComponentParameter(89, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
             columnsBuilder.AddComponentParameter(90, "Property", (Expression<Func<VOCListDTO, string>>)(x => x.CreatedByUserID));
@@ -179,7 +179,7 @@ public class VOCList : ComponentBase
             columnsBuilder.OpenComponent<ForeignColumn<VOCListDTO, string, PublicUserListDTO>>(92);
             columnsBuilder.AddComponentParameter(93, "Title", "Last Saved By");
             columnsBuilder.AddComponentParameter(94, "HeaderClass", "whitespace-nowrap");
-            columnsBuilder.AddComponentParameter(95, "Filterable", (bool?)false);
+            columnsBuilder.AddComponentParameter(95, "Filterable", false);
             columnsBuilder.AddComponentParameter(96, "EntitySet", "IdentityPublicUser");
             columnsBuilder.AddComponentParameter(97, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
             columnsBuilder.AddComponentParameter(98, "Property", (Expression<Func<VOCListDTO, string>>)(x => x.LastSavedByUserID));

@@ -18,7 +18,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using ShiftSoftware.ShiftBlazor.Utils;
 using ShiftSoftware.ShiftEntity.Model.Dtos;
-using Tickets.Shared.DTOs;
 
 namespace Tickets.Web.Pages.VehicleQuotation;
 
@@ -35,11 +34,11 @@ public class VehicleQuotationForm : ShiftForm<VehicleQuotationForm, VehicleQuota
         builder.AddComponentParameter(2, "Title", "Ticket");
         builder.AddComponentParameter(3, "TypeAuthAction", SolsaTo.ActionTrees.Tickets.VehicleQuotations);
         builder.AddComponentParameter(4, "Mode", Mode);
-        builder.AddComponentParameter(5, "ModeChanged", EventCallback.Factory.Create<FormModes>(this, new System.Action<FormModes>(value => Mode = value)));
+        builder.AddComponentParameter(5, "ModeChanged", EventCallback.Factory.Create<FormModes>(this, value => Mode = value));
         builder.AddComponentParameter(6, "Value", TheItem);
-        builder.AddComponentParameter(7, "ValueChanged", EventCallback.Factory.Create<VehicleQuotationDTO>(this, new System.Action<VehicleQuotationDTO>(value => TheItem = value)));
+        builder.AddComponentParameter(7, "ValueChanged", EventCallback.Factory.Create<VehicleQuotationDTO>(this, value => TheItem = value));
         builder.AddComponentParameter(8, "Key", Key);
-        builder.AddComponentParameter(9, "KeyChanged", EventCallback.Factory.Create<object>(this, new System.Action<object>(value => Key = value)));
+        builder.AddComponentParameter(9, "KeyChanged", EventCallback.Factory.Create<object>(this, value => Key = value));
         builder.AddAttribute(10, "ChildContent", (RenderFragment)RenderTabs);
         builder.CloseComponent();
     }
@@ -48,7 +47,7 @@ public class VehicleQuotationForm : ShiftForm<VehicleQuotationForm, VehicleQuota
     {
         builder.OpenComponent<TicketTabs<VehicleQuotationEventListDTO>>(0);
         builder.AddComponentParameter(1, "EventEntitySet", "VehicleQuotationEvent");
-        builder.AddComponentParameter(2, "TheItem", (TicketDTOBase)TheItem);
+        builder.AddComponentParameter(2, "TheItem", TheItem);
         builder.AddComponentParameter(3, "TicketTypeName", TicketTypes.VehicleQuotation);
         builder.AddComponentParameter(4, "Action", SolsaTo.ActionTrees.Tickets.VehicleQuotations);
         builder.AddAttribute(5, "TicketInfo", (RenderFragment)RenderTicketInfo);
@@ -95,7 +94,7 @@ public class VehicleQuotationForm : ShiftForm<VehicleQuotationForm, VehicleQuota
         builder.AddComponentParameter(3, "BaseUrlKey", "ShiftIdentityApi");
         builder.AddComponentParameter(4, "For", (Expression<Func<ShiftEntitySelectDTO>>)(() => TheItem.CompanyBranch));
         builder.AddComponentParameter(5, "Value", TheItem.CompanyBranch);
-        builder.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<ShiftEntitySelectDTO>(this, new System.Action<ShiftEntitySelectDTO>(value => TheItem.CompanyBranch = value)));
+        builder.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<ShiftEntitySelectDTO>(this, value => TheItem.CompanyBranch = value));
         builder.CloseComponent();
     }
 
@@ -107,9 +106,9 @@ public class VehicleQuotationForm : ShiftForm<VehicleQuotationForm, VehicleQuota
         builder.AddComponentParameter(3, "BaseUrlKey", "ShiftIdentityApi");
         builder.AddComponentParameter(4, "For", (Expression<Func<ShiftEntitySelectDTO>>)(() => TheItem.Team));
         builder.AddComponentParameter(5, "Disabled", TheItem.CompanyBranch == null);
-        builder.AddComponentParameter(6, "Filter", new System.Action<ODataFilterGenerator>(filter => filter.Add(new System.Action<ODataFilter>(FilterByBranchCompany))));
+        builder.AddComponentParameter(6, "Filter", new System.Action<ODataFilterGenerator>(filter => filter.Add(FilterByBranchCompany)));
         builder.AddComponentParameter(7, "Value", TheItem.Team);
-        builder.AddComponentParameter(8, "ValueChanged", EventCallback.Factory.Create<ShiftEntitySelectDTO>(this, new System.Action<ShiftEntitySelectDTO>(value => TheItem.Team = value)));
+        builder.AddComponentParameter(8, "ValueChanged", EventCallback.Factory.Create<ShiftEntitySelectDTO>(this, value => TheItem.Team = value));
         builder.CloseComponent();
     }
 
@@ -121,7 +120,7 @@ public class VehicleQuotationForm : ShiftForm<VehicleQuotationForm, VehicleQuota
         builder.AddComponentParameter(3, "BaseUrlKey", "ShiftIdentityApi");
         builder.AddComponentParameter(4, "For", (Expression<Func<ShiftEntitySelectDTO>>)(() => TheItem.City));
         builder.AddComponentParameter(5, "Value", TheItem.City);
-        builder.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<ShiftEntitySelectDTO>(this, new System.Action<ShiftEntitySelectDTO>(value => TheItem.City = value)));
+        builder.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<ShiftEntitySelectDTO>(this, value => TheItem.City = value));
         builder.CloseComponent();
     }
 

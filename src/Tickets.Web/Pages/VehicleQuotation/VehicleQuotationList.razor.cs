@@ -49,7 +49,7 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.AddComponentParameter(4, "CellTemplate", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.OpenComponent<TicketPriorityChip>(0);
-                cellBuilder.AddComponentParameter(1, "Priority", ((TicketListDTOBase<VehicleQuotationListDTO>)context.Item).TicketPriority);
+                cellBuilder.AddComponentParameter(1, "Priority", context.Item.TicketPriority);
                 cellBuilder.CloseComponent();
             }));
             columnsBuilder.CloseComponent();
@@ -130,7 +130,7 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.AddComponentParameter(61, "CellTemplate", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.OpenComponent<TicketSourceChip>(0);
-                cellBuilder.AddComponentParameter(1, "TicketSource", ((TicketListDTOBase<VehicleQuotationListDTO>)context.Item)?.TicketSource);
+                cellBuilder.AddComponentParameter(1, "TicketSource", context.Item?.TicketSource);
                 cellBuilder.CloseComponent();
             }));
             columnsBuilder.CloseComponent();
@@ -141,7 +141,7 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.AddComponentParameter(66, "CellTemplate", (RenderFragment<CellContext<VehicleQuotationListDTO>>)(context => cellBuilder =>
             {
                 cellBuilder.OpenComponent<TicketStatusChip>(0);
-                cellBuilder.AddComponentParameter(1, "TicketStatus", ((TicketListDTOBase<VehicleQuotationListDTO>)context.Item)?.TicketStatus);
+                cellBuilder.AddComponentParameter(1, "TicketStatus", context.Item?.TicketStatus);
                 cellBuilder.CloseComponent();
             }));
             columnsBuilder.CloseComponent();
@@ -163,7 +163,7 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.OpenComponent<ForeignColumn<VehicleQuotationListDTO, string, PublicUserListDTO>>(79);
             columnsBuilder.AddComponentParameter(80, "Title", "Created By");
             columnsBuilder.AddComponentParameter(81, "HeaderClass", "whitespace-nowrap");
-            columnsBuilder.AddComponentParameter(82, "Filterable", (bool?)false);
+            columnsBuilder.AddComponentParameter(82, "Filterable", false);
             columnsBuilder.AddComponentParameter(83, "EntitySet", "IdentityPublicUser");
             columnsBuilder.AddComponentParameter(84, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
             columnsBuilder.AddComponentParameter(85, "Property", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.CreatedByUserID));
@@ -172,7 +172,7 @@ public class VehicleQuotationList : ComponentBase
             columnsBuilder.OpenComponent<ForeignColumn<VehicleQuotationListDTO, string, PublicUserListDTO>>(86);
             columnsBuilder.AddComponentParameter(87, "Title", "Last Saved By");
             columnsBuilder.AddComponentParameter(88, "HeaderClass", "whitespace-nowrap");
-            columnsBuilder.AddComponentParameter(89, "Filterable", (bool?)false);
+            columnsBuilder.AddComponentParameter(89, "Filterable", false);
             columnsBuilder.AddComponentParameter(90, "EntitySet", "IdentityPublicUser");
             columnsBuilder.AddComponentParameter(91, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
             columnsBuilder.AddComponentParameter(92, "Property", (Expression<Func<VehicleQuotationListDTO, string>>)(x => x.LastSavedByUserID));
