@@ -12,7 +12,6 @@ using ShiftSoftware.ShiftBlazor.Services;
 using ShiftSoftware.ShiftEntity.Core.Extensions;
 using ShiftSoftware.ShiftEntity.Model.Dtos;
 using ShiftSoftware.ShiftIdentity.Blazor;
-using ShiftSoftware.ShiftIdentity.Core.DTOs.Company;
 using ShiftSoftware.TypeAuth.Core.Actions;
 using System.Linq.Expressions;
 using System.Net;
@@ -191,7 +190,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
         }));
         builder.CloseComponent();
 
-        builder.OpenComponent<ForeignColumn<TEventListDTO, string, CompanyListDTO>>(73);
+        builder.OpenComponent<ForeignColumn<TEventListDTO, string, PublicUserListDTO>>(73);
         builder.AddComponentParameter(74, "Title", "User");
         builder.AddComponentParameter(75, "EntitySet", "IdentityPublicUser");
         builder.AddComponentParameter(76, "BaseUrl", Configuration.GetValue<string>("ShiftIdentity:BaseUrl"));
@@ -578,7 +577,7 @@ public class TicketTabs<TEventListDTO> : ComponentBase, IAsyncDisposable
             await ConnectSignalR();
         };
 
-        hubConnection.Reconnected += async exception =>
+        hubConnection.Reconnected += async connectionId =>
         {
             StateHasChanged();
         };

@@ -19,19 +19,19 @@ public class UpdateStatusButton<T> : ComponentBase where T : ShiftEntityListDTO,
     {
         var keys= JsonSerializer.Serialize(ShiftList?.SelectedItems?.Select(x=> x.ID));
 
-        Dictionary<string, string> dic = new()
+        Dictionary<string, string> queryParameters = new()
         {
             {"ListDTOName", typeof(T).Name},
             {"KeysAsJson", keys }
         };
 
-        await ShiftList!.OpenDialog(typeof(UpdateStatusForm), null, ShiftSoftware.ShiftBlazor.Enums.ModalOpenMode.Dialog, dic);
+        await ShiftList!.OpenDialog(typeof(UpdateStatusForm), null, ShiftSoftware.ShiftBlazor.Enums.ModalOpenMode.Dialog, queryParameters);
 
         ShiftList.SelectedItems?.Clear();
         ShiftList.GridStateHasChanged();
     }
 
-    private bool DisableButton()
+    private bool IsButtonDisabled()
     {
         if(ShiftList?.SelectedItems?.Count > 0)
         {
@@ -63,7 +63,7 @@ public class UpdateStatusButton<T> : ComponentBase where T : ShiftEntityListDTO,
         __builder.AddComponentParameter(2, "Variant", (object)global::MudBlazor.Variant.Outlined);
         __builder.AddComponentParameter(3, "Class", (object?)"mr-5");
         __builder.AddComponentParameter(4, "Size", (object)global::MudBlazor.Size.Small);
-        __builder.AddComponentParameter(5, "Disabled", (object?)DisableButton());
+        __builder.AddComponentParameter(5, "Disabled", (object?)IsButtonDisabled());
         __builder.AddComponentParameter(6, "OnClick", (object?)global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new global::System.Func<global::System.Threading.Tasks.Task>(UpdateStatus)));
         __builder.AddAttribute(7, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
         {

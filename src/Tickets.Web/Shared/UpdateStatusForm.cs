@@ -119,10 +119,10 @@ public class UpdateStatusForm: ShiftForm<UpdateStatusForm, UpdateTicketStatusDTO
     {
         if(ListDTOName != null)
         {
-            string thType = ListDTOName.Replace("ListDTO", "");
+            string ticketType = ListDTOName.Replace("ListDTO", "");
 
-            FilteredTicketStatuses = TicketTypeStatuses.StatusMapping[thType];
-            TheItem.TicketType = thType;
+            FilteredTicketStatuses = TicketTypeStatuses.StatusMapping[ticketType];
+            TheItem.TicketType = ticketType;
             return;
         }
     }

@@ -183,12 +183,12 @@ public class AppointmentConfirmationList : ComponentBase
 
         var json = JsonSerializer.Serialize(keys);
 
-        Dictionary<string, string> queryParmeters = new()
+        Dictionary<string, string> queryParameters = new()
         {
             { "KeysAsJson", json },
             { "TicketType", nameof(AppointmentConfirmationListDTO) }
         };
 
-        await ShiftList.OpenDialog(typeof(AssignDateForm), mode: ShiftSoftware.ShiftBlazor.Enums.ModalOpenMode.Replace, queryParameters: queryParmeters!);
+        await ShiftList.OpenDialog(typeof(AssignDateForm), mode: ShiftSoftware.ShiftBlazor.Enums.ModalOpenMode.Replace, queryParameters: queryParameters);
     }
 }

@@ -295,11 +295,11 @@ namespace Tickets.Web.Pages.SSC
 
         private static void AddEnumItems<T>(RenderTreeBuilder builder) where T : struct, Enum
         {
-            foreach (T entity in Enum.GetValues<T>())
+            foreach (T value in Enum.GetValues<T>())
             {
                 builder.OpenComponent<MudSelectItem<T>>(0);
-                builder.AddComponentParameter(1, "Value", entity);
-                builder.AddAttribute(2, "ChildContent", (RenderFragment)(item => item.AddContent(0, entity.Describe())));
+                builder.AddComponentParameter(1, "Value", value);
+                builder.AddAttribute(2, "ChildContent", (RenderFragment)(content => content.AddContent(0, value.Describe())));
                 builder.CloseComponent();
             }
         }

@@ -25,13 +25,13 @@ namespace Tickets.Web.Pages.ServiceReminder
         {
             var keys = ShiftList.SelectedItems?.Select(x => x.ID);
             var keysJson = JsonSerializer.Serialize(keys);
-            var pass = new Dictionary<string, string>
+            var queryParameters = new Dictionary<string, string>
             {
                 { "KeysAsJson", keysJson },
                 { "TicketType", nameof(ServiceReminderListDTO) }
             };
 
-            await ShiftList.OpenDialog(typeof(AssignDateForm), null, ShiftSoftware.ShiftBlazor.Enums.ModalOpenMode.Popup, pass);
+            await ShiftList.OpenDialog(typeof(AssignDateForm), null, ShiftSoftware.ShiftBlazor.Enums.ModalOpenMode.Popup, queryParameters);
         }
 
 

@@ -61,11 +61,11 @@ namespace Tickets.Web.Pages.VOC
         {
             AddGridItem(builder, 0, 3, 4, 6, 12, content => AddAutocomplete(content, typeof(ShiftAutocomplete<CompanyBranchListDTO>), "Assign To", "IdentityCompanyBranch", () => TheItem.CompanyBranch, TheItem.CompanyBranch, value => TheItem.CompanyBranch = value));
 
-            AddGridItem(builder, 1, 3, 4, 6, 12, content => AddSelect(content, "VOC Type", SetDisabled(), () => TheItem.VOCType, TheItem.VOCType, value => TheItem.VOCType = value, EnumItems<VOCType>()));
+            AddGridItem(builder, 1, 3, 4, 6, 12, content => AddSelect(content, "VOC Type", IsClosed(), () => TheItem.VOCType, TheItem.VOCType, value => TheItem.VOCType = value, EnumItems<VOCType>()));
 
-            AddGridItem(builder, 2, 3, 4, 6, 12, content => AddSelect(content, "VOC Category", SetDisabled(), () => TheItem.VOCCategory, TheItem.VOCCategory, value => TheItem.VOCCategory = value, EnumItems<VOCCategory>()));
+            AddGridItem(builder, 2, 3, 4, 6, 12, content => AddSelect(content, "VOC Category", IsClosed(), () => TheItem.VOCCategory, TheItem.VOCCategory, value => TheItem.VOCCategory = value, EnumItems<VOCCategory>()));
 
-            AddGridItem(builder, 3, 3, 4, 6, 12, content => AddSelect(content, "Source", SetDisabled(), () => TheItem.TicketSource, TheItem.TicketSource, value => TheItem.TicketSource = value, EnumItems<TicketSources>()));
+            AddGridItem(builder, 3, 3, 4, 6, 12, content => AddSelect(content, "Source", IsClosed(), () => TheItem.TicketSource, TheItem.TicketSource, value => TheItem.TicketSource = value, EnumItems<TicketSources>()));
 
             AddGridItem(builder, 4, 3, 4, 6, 12, content => AddAutocomplete(content, typeof(ShiftAutocomplete<DepartmentListDTO>), "Department", "IdentityDepartment", () => TheItem.Department, TheItem.Department, value => TheItem.Department = value));
 
@@ -157,7 +157,7 @@ namespace Tickets.Web.Pages.VOC
         {
             builder.OpenComponent(0, componentType);
             builder.AddComponentParameter(1, "Label", label);
-            builder.AddComponentParameter(2, "Disabled", SetDisabled());
+            builder.AddComponentParameter(2, "Disabled", IsClosed());
             builder.AddComponentParameter(3, "EntitySet", entitySet);
             builder.AddComponentParameter(4, "BaseUrlKey", "ShiftIdentityApi");
             builder.AddComponentParameter(5, "For", @for);
@@ -204,7 +204,7 @@ namespace Tickets.Web.Pages.VOC
         {
             builder.OpenComponent<MudTextFieldExtended<string>>(0);
             builder.AddComponentParameter(1, "Label", label);
-            builder.AddComponentParameter(2, "Disabled", SetDisabled());
+            builder.AddComponentParameter(2, "Disabled", IsClosed());
             if (lines.HasValue)
             {
                 builder.AddComponentParameter(3, "Lines", lines.Value);
@@ -215,7 +215,7 @@ namespace Tickets.Web.Pages.VOC
             builder.CloseComponent();
         }
 
-        private bool SetDisabled()
+        private bool IsClosed()
         {
             if (TheItem is not null && TheItem.TicketStatus == TicketStatuses.Closed)
             {

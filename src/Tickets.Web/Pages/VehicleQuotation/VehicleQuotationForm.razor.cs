@@ -164,11 +164,11 @@ public class VehicleQuotationForm : ShiftForm<VehicleQuotationForm, VehicleQuota
 
     private static RenderFragment EnumItems<TEnum>(Func<TEnum, string> text) where TEnum : struct, Enum => builder =>
     {
-        foreach (var x in Enum.GetValues<TEnum>())
+        foreach (var item in Enum.GetValues<TEnum>())
         {
             builder.OpenComponent<MudSelectItem<TEnum>>(0);
-            builder.AddComponentParameter(1, "Value", x);
-            builder.AddAttribute(2, "ChildContent", (RenderFragment)(item => item.AddContent(0, text(x))));
+            builder.AddComponentParameter(1, "Value", item);
+            builder.AddAttribute(2, "ChildContent", (RenderFragment)(content => content.AddContent(0, text(item))));
             builder.CloseComponent();
         }
     };
