@@ -120,7 +120,7 @@ public static class Endpoints
     public static string UserId(HttpRequest request)
     {
         var header = request.Headers.Authorization.ToString();
-        return header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? header[7..].Trim() : null;
+        return header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? header["Bearer ".Length..].Trim() : null;
     }
 
     /// <summary>The list rows of <paramref name="store"/> after the request's $filter, $orderby, $skip and $top;

@@ -3,6 +3,7 @@ using System.Text.Json;
 using AngleSharp.Dom;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
+using Tickets.Shared.Enums;
 using Tickets.Web.Pages.CSI;
 using Tickets.Web.Shared;
 
@@ -175,7 +176,7 @@ public class ActionTests(Backend backend) : PageTest(backend)
     [Fact]
     public async Task SSC_table_edits_the_campaigns_and_the_preview_shows_their_repair()
     {
-        var id = await Post("SSC", new { name = "Ssc Omar", phone = "8", ticketSource = 1, firstSCC_Code = "SSC-A1", firstSCC_Description = "Airbag inflator" });
+        var id = await Post("SSC", new { name = "Ssc Omar", phone = "8", ticketSource = (int)TicketSources.Website, firstSCC_Code = "SSC-A1", firstSCC_Description = "Airbag inflator" });
         var app = Open($"/SSCForm/{id}");
 
         app.WaitForAssertion(() => Assert.Contains("<td>SSC-A1</td><td>Airbag inflator</td><td>Not repaired</td>", app.Markup), Wait);
@@ -206,7 +207,7 @@ public class ActionTests(Backend backend) : PageTest(backend)
     public async Task Events_tab_lists_the_events_of_the_ticket()
     {
         var id = await Post("CSI", new { name = "Events Eman", phone = "9" });
-        await Api.PostAsJsonAsync("CSI/UpdateStatus", new { ids = new[] { id }, newStatus = 7, ticketAction = 1 });
+        await Api.PostAsJsonAsync("CSI/UpdateStatus", new { ids = new[] { id }, newStatus = (int)TicketStatuses.Resolved, ticketAction = (int)TicketActions.CallBack });
         var app = Open($"/CSIForm/{id}");
 
         Do(app, () => app.FindAll(".mud-tab").First(x => x.TextContent.Trim() == "Events"), x => x.Click());

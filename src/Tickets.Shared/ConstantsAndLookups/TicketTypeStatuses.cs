@@ -10,14 +10,14 @@ public static class TicketTypeStatuses
     /// </summary>
     public static readonly Dictionary<string, List<TicketStatuses>> StatusMapping = new()
     {
-        ["CSI"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
-        ["LostAUIO"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
-        ["TestDrive"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
-        ["ServiceBooking"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Confirmed, TicketStatuses.Serviced, TicketStatuses.Closed],
-        ["SSC"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
-        ["VehicleQuotation"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Financed, TicketStatuses.Resolved, TicketStatuses.Closed],
-        ["VehicleEvaluation"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
-        ["VOC"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Financed, TicketStatuses.Serviced, TicketStatuses.Resolved, TicketStatuses.Closed],
-        ["ExternalLeads"] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
+        [TicketTypes.CSI] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
+        [TicketTypes.LostAUIO] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
+        [TicketTypes.TestDrive] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
+        [TicketTypes.ServiceBooking] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Confirmed, TicketStatuses.Serviced, TicketStatuses.Closed],
+        [TicketTypes.SSC] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
+        [TicketTypes.VehicleQuotation] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Financed, TicketStatuses.Resolved, TicketStatuses.Closed],
+        [TicketTypes.VehicleEvaluation] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
+        [TicketTypes.VOC] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Financed, TicketStatuses.Serviced, TicketStatuses.Resolved, TicketStatuses.Closed],
+        [TicketTypes.ExternalLeads] = [TicketStatuses.Open, TicketStatuses.InProgress, TicketStatuses.Resolved, TicketStatuses.Closed],
     };
 }

@@ -157,7 +157,7 @@ public class AppointmentConfirmationList : ComponentBase
             await ShiftList.DataGrid.AddFilterAsync(new FilterDefinition<AppointmentConfirmationListDTO>()
             {
                 Column = ShiftList.DataGrid.RenderedColumns.First(x => x.PropertyName == $"{nameof(AppointmentConfirmationListDTO.AppointmentDate)}.DateTime"),
-                Operator = "is on or after",
+                Operator = FilterOperator.DateTime.OnOrAfter,
                 Value = DateTime.Now.Date
             });
 

@@ -129,7 +129,7 @@ public class VOCList : ComponentBase
             columnsBuilder.AddComponentParameter(62, "CellClass", "whitespace-nowrap");
             columnsBuilder.AddComponentParameter(63, "CellTemplate", (RenderFragment<CellContext<VOCListDTO>>)(context => cellBuilder =>
             {
-                if (context.Item.CloseDate != DateTimeOffset.Parse("0001-01-01 00:00:00.0000000 +00:00") && context.Item.TicketStatus == TicketStatuses.Closed)
+                if (context.Item.CloseDate != DateTimeOffset.MinValue && context.Item.TicketStatus == TicketStatuses.Closed)
                 {
                     cellBuilder.AddContent(64, context.Item.CloseDate.DateTime);
                 }
