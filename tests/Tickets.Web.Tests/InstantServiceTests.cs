@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace Tickets.Web.Tests;
 
-/// <summary>The page's part of the instant service job (the web components themselves run only in a browser).</summary>
+/// <summary>The page's part of the Instant Service look-up, claim and redeem (the web components themselves run only in a browser).</summary>
 public class InstantServiceTests(Backend backend) : PageTest(backend)
 {
     [Fact]
